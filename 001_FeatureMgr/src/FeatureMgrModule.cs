@@ -1,0 +1,19 @@
+using Prism.Ioc;
+using Prism.Modularity;
+using Prism.Regions;
+
+namespace FeatureMgr
+{
+    public partial class FeatureMgrModule: IModule
+    {
+        public void OnInitialized(IContainerProvider containerProvider)
+        {
+            // The infrastructure module is loaded before the first navigation so the shared
+            // services it registers exist when the profiles view resolves.
+            containerProvider.Resolve<IModuleManager>().LoadModule("InfrastructureModule");
+
+            // If we want to populate an initial view into a region, we need to call IRegionManager.RequestNavigate when the module is being initialized.
+            containerProvider.Resolve<IRegionManager>().Regions["MainContentRegion"].RequestNavigate("ProfilesView");
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace System.Windows
+{
+    /// <summary>
+    /// An empty class with no members.
+    /// </summary>
+    class MediaBrush
+    {
+    }
+}

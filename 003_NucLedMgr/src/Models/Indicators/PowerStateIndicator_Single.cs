@@ -1,0 +1,103 @@
+using Prism.Mvvm;
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.Linq;
+using System.Windows.Media;
+
+namespace NucLedMgr.Models.Indicators
+{
+	using Interfaces;
+	using Newtonsoft.Json;
+
+	/// <summary>
+	/// Single-colour indicator with only S0 (indices 0 and 1) and S3 (indices 6 and 7). The colour
+	/// is fixed per state and is not a control item.
+	/// </summary>
+	[JsonObject(MemberSerialization.OptIn)]
+	public class PowerStateIndicator_Single : IIndicator
+	{
+		[JsonProperty]
+		public PowerState_Single S0;
+		[JsonProperty]
+		public PowerState_Single S3;
+
+		[JsonProperty]
+		public bool S0Supported;
+		[JsonProperty]
+		public bool S3Supported;
+
+		[JsonProperty]
+		public IndicatorType IndicatorType => IndicatorType.PowerState;
+		[JsonProperty]
+		public ColorType ColorType => ColorType.SingleColor;
+		public string IndicatorName => _indicatorName;
+		[JsonProperty]
+		public IColor ColorSetting { get; set; }
+
+		[JsonProperty]
+		public List<ControlItem> ControlItems
+		{
+			get => GetControlItems();
+			set => SetControlItems(value);
+		}
+
+		public event EventHandler<ControlItem> ControlItemChanged;
+		private void UpdateControlItem(object sender, PropertyChangedEventArgs e)
+		{
+			OnControlItemChanged((ControlItem)sender);
+		}
+		protected virtual void OnControlItemChanged(ControlItem e)
+		{
+			ControlItemChanged?.Invoke(this, e);
+		}
+
+		private readonly string _indicatorName = (string)System.Windows.Application.Current.Resources["PowerStateIndicatorString"];
+		public PowerStateIndicator_Single(ColorType colorType, BitArray supportedControlItems, Color color)
+		{
+			// Index 0 holds brightness and index 1 holds behaviour, for both S0 and S3 offset by
+			// 6.
+			S0 = new PowerState_Single(0, 1, supportedControlItems, color);
+			S3 = new PowerState_Single(6, 7, supportedControlItems, color);
+			S0Supported = S0.SupportedState;
+			S3Supported = S3.SupportedState;
+			// Change handlers are attached only here. Indicators loaded from JSON raise no
+			// ControlItemChanged.
+			S0.Brightness.PropertyChanged += UpdateControlItem;
+			S0.Behavior.PropertyChanged += UpdateControlItem;
+			S3.Brightness.PropertyChanged += UpdateControlItem;
+			S3.Behavior.PropertyChanged += UpdateControlItem;
+		}
+
+		[JsonConstructor]
+		public PowerStateIndicator_Single(ColorType colorType, List<ControlItem> controlItems)
+		{
+			// The saved colour is not restored. Each state is loaded as blue.
+			Color s0Color = Colors.Blue;
+			var s0B = controlItems.FirstOrDefault(s => s.Index == 0);
+			var s0BHB = controlItems.FirstOrDefault(s => s.Index == 1);
+			// The argument order is behaviour first, then brightness, matching the constructor
+			// signature. If an index is missing, FirstOrDefault yields null and the constructor
+			// fails on it.
+			S0 = new PowerState_Single(s0BHB, s0B, s0Color);
+
+			Color s3Color = Colors.Blue;
+			var s3B = controlItems.FirstOrDefault(s => s.Index == 6);
+			var s3BHB = controlItems.FirstOrDefault(s => s.Index == 7);
+			S3 = new PowerState_Single(s3BHB, s3B, s3Color);
+		}
+
+		public void SetControlItems(List<ControlItem> controlItems)
+		{
+			S0.SetControlItems(controlItems);
+			S3.SetControlItems(controlItems);
+		}
+		public List<ControlItem> GetControlItems()
+		{
+			var controlItems = S0.GetControlItems();
+			controlItems.AddRange(S3.GetControlItems());
+			return controlItems;
+		}
+	}
+}

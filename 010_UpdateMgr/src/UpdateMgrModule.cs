@@ -1,0 +1,39 @@
+using Infrastructure.Events;
+using Infrastructure.Models;
+using Microsoft.Win32;
+using Prism.Events;
+using Prism.Ioc;
+using Prism.Modularity;
+using Prism.Regions;
+using System.Reflection;
+using UpdateMgr.Models;
+
+namespace UpdateMgr
+{
+    public partial class UpdateMgrModule : IModule
+    {
+        private IRegionManager _regionMgr;
+        private IEventAggregator _events;
+        private IContainerRegistry _containerRegistry;
+        private IContainerProvider _containerProvider;
+
+        public void OnInitialized(IContainerProvider containerProvider)
+        {
+            _containerProvider = containerProvider;
+            _events = containerProvider.Resolve<IEventAggregator>();
+            _regionMgr = containerProvider.Resolve<IRegionManager>();
+            // LoadRegions is not shown in this file; the subscription is made before the settings
+            // type is published, so a feature event raised in response is not missed.
+            _events.GetEvent<FeaturesEvent>().Subscribe(LoadRegions);
+            // Announces UpdateSettings as this module's settings type so other parts can handle it
+            // as a feature profile.
+            _events.GetEvent<FeatureProfileTypeEvent>().Publish(typeof(UpdateSettings));
+        }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            // Only stores the registry; nothing is registered here.
+            _containerRegistry = containerRegistry;
+        }
+    }
+}
