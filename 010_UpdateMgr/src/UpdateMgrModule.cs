@@ -6,7 +6,10 @@ using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
 using System.Reflection;
+using UpdateMgr.Client;
+using UpdateMgr.Interfaces;
 using UpdateMgr.Models;
+using UpdateMgr.Views;
 
 namespace UpdateMgr
 {
@@ -32,8 +35,11 @@ namespace UpdateMgr
 
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
-            // Only stores the registry; nothing is registered here.
             _containerRegistry = containerRegistry;
+            // One client for the summary card and both update screens.
+            containerRegistry.RegisterSingleton<IUpdateManagerClient, UpdateManagerClient>();
+            containerRegistry.RegisterForNavigation<UpdateMgrView>();
+            containerRegistry.RegisterForNavigation<UpdateMgrCardView>();
         }
     }
 }

@@ -20,7 +20,7 @@ namespace UpdateMgr.ViewModels
     {
         private const string CARD_TITLE_STRING = "UpdateManagerTitleString";
         private const string DETAIL_CARD_NAME = "UpdateMgrCardView";
-        private const IconType CARD_ICON_TYPE = IconType.Tools;
+        private const IconType CARD_ICON_TYPE = IconType.UpdateManager;
 
         private readonly IRegionManager _regionMgr;
         private readonly IEventAggregator _events;

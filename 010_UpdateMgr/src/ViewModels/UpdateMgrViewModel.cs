@@ -22,7 +22,7 @@ namespace UpdateMgr.ViewModels
     /// </summary>
     public class UpdateMgrViewModel : BaseDetailViewModel
     { 
-        private const IconType ICON_TYPE = IconType.Tools;
+        private const IconType ICON_TYPE = IconType.UpdateManager;
 
         private const string MAIN_CONTENT_REGION = "MainContentRegion";
         private const string PROFILES_VIEW = "ProfilesView";
