@@ -47,7 +47,7 @@ namespace UpdateMgr.ViewModels
             _client = client;
             // Blocks the constructing thread on .Result until the client task completes; a task
             // failure surfaces here as an AggregateException.
-            _updates = _client.CheckForUpdates().Result;
+            _updates = _client.GetHistoricalListOfUpdates().Result;
             // Must run after _updates is set, because GetUpdatesInMonth reads Updates and would
             // throw on null.
             _numOfUpdatesThisMonth = GetUpdatesInMonth();

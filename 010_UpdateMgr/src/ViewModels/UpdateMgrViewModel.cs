@@ -94,8 +94,8 @@ namespace UpdateMgr.ViewModels
             Updates = _client.CheckForUpdates().Result;
             LastUpdateCheck = DateTime.Now;
             RaisePropertyChanged("Updates");
-            // LastUpdateCheckString is derived but not raised, so bindings to it may not refresh.
             RaisePropertyChanged("LastUpdateCheck");
+            RaisePropertyChanged("LastUpdateCheckString");
         }
 
         /// <summary>
@@ -113,6 +113,7 @@ namespace UpdateMgr.ViewModels
         {
             LatestUpdatedDate = GetLatestUpdatedDate();
             RaisePropertyChanged("LatestUpdatedDate");
+            RaisePropertyChanged("LatestUpdatedDateString");
         }
 
         public void SkipUpdate(Update data)
