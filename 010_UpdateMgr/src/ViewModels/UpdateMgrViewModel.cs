@@ -118,9 +118,8 @@ namespace UpdateMgr.ViewModels
 
         public void SkipUpdate(Update data)
         {
-            // Mutates the list in place; the reference is unchanged, so SetProperty would not
-            // notify, hence the explicit raise below.
-            Updates.Remove(data);
+            // A new list without the item: a list the screen already shows is not read again.
+            Updates = Updates.Where(x => x != data).ToList();
             SetLatestUpdatedDate();
             RaisePropertyChanged("Updates");
         }
