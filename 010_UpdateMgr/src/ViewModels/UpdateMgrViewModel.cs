@@ -22,7 +22,7 @@ namespace UpdateMgr.ViewModels
     /// </summary>
     public class UpdateMgrViewModel : BaseDetailViewModel
     { 
-        private const IconType ICON_TYPE = IconType.Tools;
+        private const IconType ICON_TYPE = IconType.UpdateManager;
 
         private const string MAIN_CONTENT_REGION = "MainContentRegion";
         private const string PROFILES_VIEW = "ProfilesView";
@@ -94,8 +94,8 @@ namespace UpdateMgr.ViewModels
             Updates = _client.CheckForUpdates().Result;
             LastUpdateCheck = DateTime.Now;
             RaisePropertyChanged("Updates");
-            // LastUpdateCheckString is derived but not raised, so bindings to it may not refresh.
             RaisePropertyChanged("LastUpdateCheck");
+            RaisePropertyChanged("LastUpdateCheckString");
         }
 
         /// <summary>
@@ -113,13 +113,13 @@ namespace UpdateMgr.ViewModels
         {
             LatestUpdatedDate = GetLatestUpdatedDate();
             RaisePropertyChanged("LatestUpdatedDate");
+            RaisePropertyChanged("LatestUpdatedDateString");
         }
 
         public void SkipUpdate(Update data)
         {
-            // Mutates the list in place; the reference is unchanged, so SetProperty would not
-            // notify, hence the explicit raise below.
-            Updates.Remove(data);
+            // A new list without the item: a list the screen already shows is not read again.
+            Updates = Updates.Where(x => x != data).ToList();
             SetLatestUpdatedDate();
             RaisePropertyChanged("Updates");
         }
