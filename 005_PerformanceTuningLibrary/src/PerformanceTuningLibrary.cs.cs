@@ -893,7 +893,7 @@ namespace PerformanceTuningLibrary
                 }   
                 List<FanSpeed> fanspeed= new List<FanSpeed>();
                 // Each fan uses three bytes: type, speed high byte, speed low byte. For example,
-                // 0x12 and 0x34 give 0x1234 = 4660. Fans of type NoFan are dropped.
+                // 0x12 and 0x34 give 0x1234 = 4660. Fans of type NotConnected are dropped.
                 for (int i = 0; i < MAX_FAN_COUNT; i++)
                 {
                     FanSpeed fan = new FanSpeed()
@@ -902,7 +902,7 @@ namespace PerformanceTuningLibrary
                         type = ((FanType)profileData.Data[i * 3]),
                         speed = ((uint)(profileData.Data[i * 3 + 2] + profileData.Data[i * 3 + 1] * Math.Pow(2, 8)))
                     };
-                    if (fan.type!=FanType.NoFan)
+                    if (fan.type!=FanType.NotConnected)
                     {
                         fanspeed.Add(fan);
                     }
@@ -1049,5 +1049,55 @@ namespace PerformanceTuningLibrary
         [System.Runtime.InteropServices.MarshalAs(System.Runtime.InteropServices.UnmanagedType.U1)] public byte nucEcSection;
         public byte fanNumber;
         public byte fanDuty;
+    }
+
+    public struct FanSpeed
+    {
+        public string name;
+        public FanType type;
+        public uint speed;
+    }
+
+    /// <summary>
+    /// One fan's 14-byte record: the primary and secondary input source, each with its
+    /// temperature range, minimum duty, duty increment and fan-off temperature, then two
+    /// configuration bytes.
+    /// </summary>
+    public struct FanSetting
+    {
+        public PrimaryInputSourceConfiguration primaryInputSourceConfiguration;
+        public byte PrimaryMaximumTemperature;
+        public byte PrimaryMinimumTemperature;
+        public byte PrimaryMinimumDuty;
+        public byte PrimaryDutyIncrement;
+        public byte PrimaryFanOffTemperature;
+        public SecondaryInputSourceConfiguration secondaryInputSourceConfiguration;
+        public byte SecondaryMaximumTemperature;
+        public byte SecondaryMinimumTemperature;
+        public byte SecondaryMinimumDuty;
+        public byte SecondaryDutyIncrement;
+        public byte SecondaryFanOffTemperature;
+        public byte Configuration1;
+        public byte Configuration2;
+    }
+
+    /// <summary>
+    /// The input source byte of a fan record, kept as the firmware gives it.
+    /// </summary>
+    public enum PrimaryInputSourceConfiguration : byte
+    {
+    }
+
+    public enum SecondaryInputSourceConfiguration : byte
+    {
+    }
+
+    /// <summary>
+    /// A fan profile in the 90-byte layout the WMI profile query returns: [0] status, then one
+    /// 14-byte record per fan from offset 3.
+    /// </summary>
+    public struct FanProfileWmi
+    {
+        public byte[] Data;
     }
 }
