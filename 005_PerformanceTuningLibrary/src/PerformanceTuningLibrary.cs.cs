@@ -775,7 +775,7 @@ namespace PerformanceTuningLibrary
                 {2, 11},
                 {3, 75},
                 {4, 12},
-                {5, 43},
+                {5, 44},
                 {6, 76},
                 {7, 108},
                 {8, 13},
@@ -802,7 +802,7 @@ namespace PerformanceTuningLibrary
                 {11, 2},
                 {75, 3},
                 {12, 4},
-                {43, 5},
+                {44, 5},
                 {76, 6},
                 {108, 7},
                 {13, 8},
@@ -1000,7 +1000,7 @@ namespace PerformanceTuningLibrary
             catch (Exception) { }
             finally
             {
-                indicationClass.Dispose();
+                indicationClass?.Dispose();
             }
 
             return new byte[0];
