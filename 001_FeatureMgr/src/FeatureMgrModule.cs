@@ -1,6 +1,9 @@
 using Prism.Ioc;
 using Prism.Modularity;
 using Prism.Regions;
+using FeatureMgr.Interfaces;
+using FeatureMgr.Models;
+using FeatureMgr.Views;
 
 namespace FeatureMgr
 {
@@ -14,6 +17,16 @@ namespace FeatureMgr
 
             // If we want to populate an initial view into a region, we need to call IRegionManager.RequestNavigate when the module is being initialized.
             containerProvider.Resolve<IRegionManager>().Regions["MainContentRegion"].RequestNavigate("ProfilesView");
+        }
+
+        public void RegisterTypes(IContainerRegistry containerRegistry)
+        {
+            containerRegistry.RegisterSingleton<IWmiClient, WmiClient>();
+            containerRegistry.RegisterSingleton<IFeatureManager, FeatureManager>();
+            containerRegistry.RegisterSingleton<IUserSettingsManager, UserSettingsManager>();
+            containerRegistry.RegisterSingleton<IProfileManager, ProfileManager>();
+            containerRegistry.RegisterForNavigation<ProfilesView>();
+            containerRegistry.RegisterForNavigation<DetailView>();
         }
     }
 }

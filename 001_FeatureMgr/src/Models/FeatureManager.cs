@@ -116,13 +116,13 @@ namespace FeatureMgr.Models
         {
             // These types are dropped before the region layout and module loading, so they get
             // neither a region nor a module.
-            _supported.RemoveAll(x => x.Type == FeatureType.KBL);
+            _supported.RemoveAll(x => x.Type == FeatureType.KeyboardLedSingleColor || x.Type == FeatureType.KeyboardLedIndividualKeyControl);
 
-            _supported.RemoveAll(x => x.Type == FeatureType.AdaptiveDisplay);
+            _supported.RemoveAll(x => x.Type == FeatureType.KeyWinLock || x.Type == FeatureType.KeyFnLock);
 
-            _supported.RemoveAll(x => x.Type == FeatureType.HardwareInfo);
+            _supported.RemoveAll(x => x.Type == FeatureType.KeyNumPad || x.Type == FeatureType.KeyOSD);
             
-            Feature hardwareMonitor = _supported.FirstOrDefault(x => x.Type == FeatureType.HardwareMonitor);
+            Feature hardwareMonitor = _supported.FirstOrDefault(x => x.Type == FeatureType.SystemMonitor);
             if (hardwareMonitor != null)
             {
                 // A hardware monitor at priority 0 is moved to the secondary area and never gets a
@@ -142,31 +142,31 @@ namespace FeatureMgr.Models
             {
                 switch (supportedFeature.Type)
                 {
-                    case FeatureType.AdaptiveDisplay:
-                    case FeatureType.AdaptiveVolume:
-                    case FeatureType.FloatingHardDrive:
-                    case FeatureType.HFAD:
-                    case FeatureType.HRC:
-                    case FeatureType.KBL:
-                    case FeatureType.OptimizedCooling:                    
+                    case FeatureType.DisplaySettings:
+                    case FeatureType.NucWakeSleepSettings:
+                    case FeatureType.UserPresence:
                         _moduleManager.LoadModule(PERIPHERAL_SETTINGS_MODULE);
                         break;
-                    case FeatureType.MobileLedSettings:
-                    case FeatureType.ShineSync:
-                    case FeatureType.ThunderBoltDock:
+                    case FeatureType.KeyboardLedSingleColor:
+                    case FeatureType.KeyboardLedIndividualKeyControl:
+                    case FeatureType.KeyWinLock:
+                    case FeatureType.KeyFnLock:
+                    case FeatureType.KeyNumPad:
+                    case FeatureType.KeyOSD:
                         _moduleManager.LoadModule(MOBILE_LED_MODULE);
                         break;
-                    case FeatureType.MIS:
-                    case FeatureType.SPC:
-                    case FeatureType.SPF:
-                    case FeatureType.TurboMode:
+                    case FeatureType.CpuPowerMode:
+                    case FeatureType.dGpuPowerMode:
+                    case FeatureType.FanPowerMode:
+                    case FeatureType.SystemMonitor:
                         _moduleManager.LoadModule(SYSTEM_PERFORMANCE_MODULE);
                         break;
-                    case FeatureType.NUCUpdate:
+                    case FeatureType.Updates:
                         _moduleManager.LoadModule(UPDATE_MANAGER_MODULE);
                          break;
-                    case FeatureType.LedFeedbackSettings:
-                    case FeatureType.RapidBoot:
+                    case FeatureType.ChassisLed:
+                    case FeatureType.LightbarSingleColor:
+                    case FeatureType.LightbarMultiColor:
                         _moduleManager.LoadModule(NUC_LED_MODULE);
                         break;
                 }

@@ -62,7 +62,7 @@ namespace FeatureMgr.Models
         }
 
         /// <summary>
-        /// The byte offset, not the feature's position, picks the type, so offset 6 maps to Chat.
+        /// The byte offset, not the feature's position, picks the type, so offset 6 maps to KeyboardLedIndividualKeyControl.
         /// </summary>
         private Feature BytesToFeatureConverter(int FeatureTypeIndex, byte FeatureSupported, byte Interfaces, byte DisplayPriority)
         {
@@ -98,39 +98,39 @@ namespace FeatureMgr.Models
             switch (Index)
             {
                 case 0:
-                    return FeatureType.Intelligence;
+                    return FeatureType.ChassisLed;
                 case 3:
-                    return FeatureType.Intelligence_Incoming;
+                    return FeatureType.KeyboardLedSingleColor;
                 case 6:
-                    return FeatureType.Chat;
+                    return FeatureType.KeyboardLedIndividualKeyControl;
                 case 9:
-                    return FeatureType.Record;
+                    return FeatureType.LightbarSingleColor;
                 case 12:
-                    return FeatureType.Record_Incoming;
+                    return FeatureType.LightbarMultiColor;
                 case 15:
-                    return FeatureType.Theme;
+                    return FeatureType.CpuPowerMode;
                 case 18:
-                    return FeatureType.Input_Volume;
+                    return FeatureType.dGpuPowerMode;
                 case 21:
-                    return FeatureType.Output_Volume;
+                    return FeatureType.FanPowerMode;
                 case 24:
-                    return FeatureType.Equalizer_Presets;
+                    return FeatureType.SystemMonitor;
                 case 27:
-                    return FeatureType.Sidetone;
+                    return FeatureType.DisplaySettings;
                 case 30:
-                    return FeatureType.Advanced_Controls;
+                    return FeatureType.KeyWinLock;
                 case 33:
-                    return FeatureType.Noise_Control_Chat;
+                    return FeatureType.KeyFnLock;
                 case 36:
-                    return FeatureType.Headset_Button_States;
+                    return FeatureType.KeyNumPad;
                 case 39:
-                    return FeatureType.Theme_Toggle;
+                    return FeatureType.KeyOSD;
                 case 42:
-                    return FeatureType.Notification_Tones;
+                    return FeatureType.NucWakeSleepSettings;
                 case 45:
-                    return FeatureType.Notification_Volume;
+                    return FeatureType.UserPresence;
                 default:
-                    return FeatureType.Unknown;
+                    return FeatureType.Error;
             }
         }
 

@@ -24,58 +24,58 @@ namespace FeatureMgr.Models
             return new List<Feature>
             {
                 new Feature(
-                    FeatureType.Notification_Tones,
+                    FeatureType.NucWakeSleepSettings,
                     new List<FeatureInterfaceType>
                     {
-                        FeatureInterfaceType.Sink
+                        FeatureInterfaceType.Wmi
                     },
                     2,
                     2),
                 new Feature(
-                    FeatureType.Sidetone,
+                    FeatureType.DisplaySettings,
                     new List<FeatureInterfaceType>
                     {
-                        FeatureInterfaceType.Sink
+                        FeatureInterfaceType.Wmi
                     },
                     2,
                     1),
                 new Feature(
-                    FeatureType.Equalizer_Presets,
+                    FeatureType.SystemMonitor,
                     new List<FeatureInterfaceType>
                     {
-                        FeatureInterfaceType.Sink
+                        FeatureInterfaceType.Wmi
                     },
                     0,
                     1),
                 new Feature(
-                    FeatureType.Theme,
+                    FeatureType.CpuPowerMode,
                     new List<FeatureInterfaceType>
                     {
-                        FeatureInterfaceType.Sink
+                        FeatureInterfaceType.Wmi
                     },
                     2,
                     0),
                 new Feature(
-                    FeatureType.Output_Volume,
+                    FeatureType.FanPowerMode,
                     new List<FeatureInterfaceType>
                     {
-                        FeatureInterfaceType.Sink
+                        FeatureInterfaceType.Wmi
                     },
                     2,
                     0),
                 new Feature(
-                    FeatureType.Intelligence,
+                    FeatureType.ChassisLed,
                     new List<FeatureInterfaceType>
                     {
-                        FeatureInterfaceType.Source
+                        FeatureInterfaceType.Mmio
                     },
                     1,
                     0),
                 new Feature(
-                    FeatureType.None,
+                    FeatureType.Updates,
                     new List<FeatureInterfaceType>
                     {
-                        FeatureInterfaceType.Sink
+                        FeatureInterfaceType.Wmi
                     },
                     0,
                     0)
@@ -90,18 +90,18 @@ namespace FeatureMgr.Models
             return new List<Feature>
             {
                 new Feature(
-                    FeatureType.Sidetone,
+                    FeatureType.DisplaySettings,
                     new List<FeatureInterfaceType>
                     {
-                        FeatureInterfaceType.Sink
+                        FeatureInterfaceType.Wmi
                     },
                     2,
                     1),
                 new Feature(
-                    FeatureType.Equalizer_Presets,
+                    FeatureType.SystemMonitor,
                     new List<FeatureInterfaceType>
                     {
-                        FeatureInterfaceType.Sink
+                        FeatureInterfaceType.Wmi
                     },
                     0,
                     1)
@@ -116,27 +116,27 @@ namespace FeatureMgr.Models
             return new List<Feature>
             {
                 new Feature(
-                    FeatureType.Record_Incoming,
+                    FeatureType.LightbarMultiColor,
                     new List<FeatureInterfaceType>
                     {
-                        FeatureInterfaceType.HID,
-                        FeatureInterfaceType.Control
+                        FeatureInterfaceType.Arduino,
+                        FeatureInterfaceType.Usb
                     },
                     1,
                     1),
                 new Feature(
-                    FeatureType.Equalizer_Presets,
+                    FeatureType.SystemMonitor,
                     new List<FeatureInterfaceType>
                     {
-                        FeatureInterfaceType.Sink
+                        FeatureInterfaceType.Wmi
                     },
                     1,
                     2),
                 new Feature(
-                    FeatureType.Notification_Volume,
+                    FeatureType.UserPresence,
                     new List<FeatureInterfaceType>
                     {
-                        FeatureInterfaceType.Sink
+                        FeatureInterfaceType.Wmi
                     },
                     1,
                     0)
@@ -151,18 +151,18 @@ namespace FeatureMgr.Models
             return new List<Feature>
             {
                 new Feature(
-                    FeatureType.Equalizer_Presets,
+                    FeatureType.SystemMonitor,
                     new List<FeatureInterfaceType>
                     {
-                        FeatureInterfaceType.Sink
+                        FeatureInterfaceType.Wmi
                     },
                     1,
                     2),
                 new Feature(
-                    FeatureType.None,
+                    FeatureType.Updates,
                     new List<FeatureInterfaceType>
                     {
-                        FeatureInterfaceType.Sink
+                        FeatureInterfaceType.Wmi
                     },
                     1,
                     0)
