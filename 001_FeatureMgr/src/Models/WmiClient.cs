@@ -203,8 +203,8 @@ namespace FeatureMgr.Models
             }
             finally
             {
-                // Runs even when the constructor failed and managementClass is still null.
-                managementClass.Dispose();
+                // Runs even when the constructor failed, so managementClass may still be null.
+                managementClass?.Dispose();
             }
 
             return new byte[0];
