@@ -11,12 +11,18 @@ namespace FeatureMgr
     {
         public void OnInitialized(IContainerProvider containerProvider)
         {
+            // Created before any other module loads, so it hears the settings types and saves they publish.
+            IProfileManager profileManager = containerProvider.Resolve<IProfileManager>();
+
             // The infrastructure module is loaded before the first navigation so the shared
             // services it registers exist when the profiles view resolves.
             containerProvider.Resolve<IModuleManager>().LoadModule("InfrastructureModule");
 
             // If we want to populate an initial view into a region, we need to call IRegionManager.RequestNavigate when the module is being initialized.
             containerProvider.Resolve<IRegionManager>().Regions["MainContentRegion"].RequestNavigate("ProfilesView");
+
+            // The profiles view has loaded the feature modules, so their settings types are known now.
+            profileManager.LoadSavedProfiles();
         }
 
         public void RegisterTypes(IContainerRegistry containerRegistry)
