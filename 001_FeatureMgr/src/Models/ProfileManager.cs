@@ -26,7 +26,7 @@ namespace FeatureMgr.Models
         private readonly IUserSettingsManager _userSettings;
         private readonly IEventAggregator _events;
 
-        private readonly List<Type> types = new List<Type>();
+        private readonly List<Type> types = new List<Type> { typeof(ProfileFeatureList) };
         private readonly List<ProfileFeatureList> _profiles = new List<ProfileFeatureList>();
 
         public ProfileFeatureList SelectedProfile { get; private set; }
@@ -65,7 +65,7 @@ namespace FeatureMgr.Models
 
             ProfileFeatureList p = new ProfileFeatureList(Name);
             _profiles.Add(p);
-            SeltezaJsonSerializer.Serialize(p, Path.Combine(_profilesDirectory, Name + ".json"));
+            SeltezaJsonSerializer.SerializeWithBinding(p, Path.Combine(_profilesDirectory, Name + ".json"), types);
         }
 
         public bool SelectProfileByName(string Name)
@@ -153,7 +153,7 @@ namespace FeatureMgr.Models
                 string file = Path.GetFileNameWithoutExtension(fullPath);
 
                 if (GetProfileByName(file) == null) {
-                    ProfileFeatureList p = SeltezaJsonSerializer.Deserialize<ProfileFeatureList>(fullPath, types, null);
+                    ProfileFeatureList p = SeltezaJsonSerializer.DeserializeWithBinding<ProfileFeatureList>(fullPath, types, null);
                     _profiles.Add(p);
                 }
             }
@@ -175,7 +175,7 @@ namespace FeatureMgr.Models
                 SelectedProfile.AddFeatureSettings(settings);
             }
 
-            SeltezaJsonSerializer.Serialize(SelectedProfile, Path.Combine(_profilesDirectory, SelectedProfile.ProfileName + ".json"));
+            SeltezaJsonSerializer.SerializeWithBinding(SelectedProfile, Path.Combine(_profilesDirectory, SelectedProfile.ProfileName + ".json"), types);
 
             //Apply settings
             foreach (FeatureSettings setting in SelectedProfile.FeatureSettings)
