@@ -8,6 +8,7 @@ using Xunit;
 
 namespace NucSoftwareStudio.Tests
 {
+    [Collection("Profile folder")]
     public class SeltezaJsonSerializerTests : IDisposable
     {
         [DataContract]
