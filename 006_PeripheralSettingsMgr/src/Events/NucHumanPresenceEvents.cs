@@ -21,7 +21,7 @@ namespace PeripheralSettingsMgr.Events
 
     /// <summary>
     /// The payload is the feature type whose settings changed. The simple summary card re-reads the
-    /// lock time only for LockOnAbsence.
+    /// lock time only for Lock.
     /// </summary>
     public class UserPresenceSettingsUpdateEvent : PubSubEvent<ContextSensingClient.FeatureType> { }
 }

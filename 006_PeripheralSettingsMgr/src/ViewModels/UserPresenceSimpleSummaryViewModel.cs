@@ -6,8 +6,6 @@ using PeripheralSettingsMgr.Interfaces;
 using PeripheralSettingsMgr.Models.HumanPresence;
 using Prism.Events;
 using Prism.Regions;
-using NATIVE_INTERFACE = PeripheralSettingsMgrNative.PeripheralSettingsMgrInterface;
-using CSCLI = ContextSensingClient.ContextSensingClientInterface;
 using Infrastructure.Interfaces;
 using System;
 
@@ -120,9 +118,9 @@ namespace PeripheralSettingsMgr.ViewModels
         /// <param name="data">The feature type.</param>
         private void UpdateValues(FeatureType data)
         {
-            // Only a lock-on-absence update re-reads the lock time. Any other feature type
-            // refreshes just the switch, but all three notifications are still raised.
-            if (data == FeatureType.LockOnAbsence)
+            // Only a lock update re-reads the lock time. Any other feature type refreshes just
+            // the switch, but all three notifications are still raised.
+            if (data == FeatureType.Lock)
             {
                 _timeToLock = LockFeatures.LockAfterDimInterval;
             }

@@ -6,8 +6,6 @@ using PeripheralSettingsMgr.Interfaces;
 using PeripheralSettingsMgr.Models.HumanPresence;
 using Prism.Events;
 using Prism.Regions;
-using NATIVE_INTERFACE = PeripheralSettingsMgrNative.PeripheralSettingsMgrInterface;
-using CSCLI = ContextSensingClient.ContextSensingClientInterface;
 using Infrastructure.Interfaces;
 
 namespace PeripheralSettingsMgr.ViewModels

@@ -7,8 +7,6 @@ using PeripheralSettingsMgr.Events;
 using PeripheralSettingsMgr.Interfaces;
 using PeripheralSettingsMgr.Models.HumanPresence;
 using Infrastructure.ViewModels;
-using NATIVE_INTERFACE = PeripheralSettingsMgrNative.PeripheralSettingsMgrInterface;
-using CSCLI = ContextSensingClient.ContextSensingClientInterface;
 
 namespace PeripheralSettingsMgr.ViewModels
 {

@@ -1,4 +1,3 @@
-using Microsoft.Win32.TaskScheduler;
 using System.Xml.Serialization;
 
 namespace PeripheralSettingsMgr.Models.DisplayModes

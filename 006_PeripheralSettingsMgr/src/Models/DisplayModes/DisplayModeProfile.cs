@@ -1,6 +1,5 @@
 using Infrastructure.Interfaces;
 using Newtonsoft.Json;
-using PeripheralSettingsMgr.Models.AudioModes;
 using Prism.Commands;
 using Prism.Mvvm;
 using System.Collections.Generic;
