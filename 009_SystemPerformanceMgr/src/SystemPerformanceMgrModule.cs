@@ -6,8 +6,11 @@ namespace SystemPerformanceMgr
     using Prism.Events;
     using Prism.Ioc;
     using Prism.Modularity;
+    using Prism.Mvvm;
     using Prism.Regions;
+    using SystemMonitorLibrary.Client;
     using SystemPerformanceMgr.Interfaces;
+    using SystemPerformanceMgr.Models;
     using SystemPerformanceMgr.Models.Events;
     using SystemPerformanceMgr.ViewModels;
     using SystemPerformanceMgr.Views;
@@ -31,12 +34,23 @@ namespace SystemPerformanceMgr
             // regions until that event is published.
             _events.GetEvent<FeaturesEvent>().Subscribe(LoadRegions);  
             _regionMgr = containerProvider.Resolve<IRegionManager>();
+            // The monitor publishes the usage and fan readings that the performance cards show
+            // too, so it is started here, on the UI thread that its timer needs.
+            containerProvider.Resolve<ISystemMonitor>();
         }
 
 
         public void RegisterTypes(IContainerRegistry containerRegistry)
         {
             this._containerRegistry = containerRegistry;
+            // One hardware reader, one monitor and one mode manager for every card and page.
+            containerRegistry.RegisterSingleton<ISystemMonitorLibraryClient, SystemMonitorLibraryClient>();
+            containerRegistry.RegisterSingleton<ISystemMonitor, GenericSystemMonitor>();
+            containerRegistry.RegisterSingleton<INucPerformanceModeManager, SeltezaPerformanceModeManager>();
+            containerRegistry.RegisterForNavigation<SystemMonitorView>();
+            containerRegistry.RegisterForNavigation<SystemMonitorCardView>();
+            containerRegistry.RegisterForNavigation<PerformanceView, NucPerformanceViewModel>();
+            ViewModelLocationProvider.Register<PerformanceSummaryView, NucPerformanceSummaryViewModel>();
         }
 
         #endregion Methods

@@ -38,15 +38,15 @@ namespace SystemPerformanceMgr.Models {
             _events = eventAggregator;
             _client = systemMonitorLibraryClient;
 
-            _system = new SystemMonitorData(SystemDataType.System, _events.GetEvent<SystemPerformanceMgr.Models.Events.UsageDataEvent>());
+            _system = new SystemMonitorData(SystemDataType.Hardware, _events.GetEvent<SystemPerformanceMgr.Models.Events.UsageDataEvent>());
             _battery = new SystemMonitorData(SystemDataType.Battery, _events.GetEvent<SystemPerformanceMgr.Models.Events.UsageDataEvent>());
-            _processor = new SystemMonitorData(SystemDataType.Processor, _events.GetEvent<SystemPerformanceMgr.Models.Events.UsageDataEvent>());
-            _integratedGpu = new SystemMonitorData(SystemDataType.IntegratedGraphics, _events.GetEvent<SystemPerformanceMgr.Models.Events.UsageDataEvent>());
-            _discreteGpu = new SystemMonitorData(SystemDataType.DiscreteGraphics, _events.GetEvent<SystemPerformanceMgr.Models.Events.UsageDataEvent>());
+            _processor = new SystemMonitorData(SystemDataType.Cpu, _events.GetEvent<SystemPerformanceMgr.Models.Events.UsageDataEvent>());
+            _integratedGpu = new SystemMonitorData(SystemDataType.iGpu, _events.GetEvent<SystemPerformanceMgr.Models.Events.UsageDataEvent>());
+            _discreteGpu = new SystemMonitorData(SystemDataType.dGpu, _events.GetEvent<SystemPerformanceMgr.Models.Events.UsageDataEvent>());
             _memory = new SystemMonitorData(SystemDataType.Memory, _events.GetEvent<SystemPerformanceMgr.Models.Events.UsageDataEvent>());
-            _storage0 = new SystemMonitorData(SystemDataType.Storage0, _events.GetEvent<SystemPerformanceMgr.Models.Events.UsageDataEvent>());
-            _storage1 = new SystemMonitorData(SystemDataType.Storage1, _events.GetEvent<SystemPerformanceMgr.Models.Events.UsageDataEvent>());
-            _storage2 = new SystemMonitorData(SystemDataType.Storage2, _events.GetEvent<SystemPerformanceMgr.Models.Events.UsageDataEvent>());
+            _storage0 = new SystemMonitorData(SystemDataType.SSD0, _events.GetEvent<SystemPerformanceMgr.Models.Events.UsageDataEvent>());
+            _storage1 = new SystemMonitorData(SystemDataType.SSD1, _events.GetEvent<SystemPerformanceMgr.Models.Events.UsageDataEvent>());
+            _storage2 = new SystemMonitorData(SystemDataType.SSD2, _events.GetEvent<SystemPerformanceMgr.Models.Events.UsageDataEvent>());
             _network = new SystemMonitorData(SystemDataType.Network, _events.GetEvent<SystemPerformanceMgr.Models.Events.UsageDataEvent>());
             Data = new ObservableCollection<SystemMonitorData>() {
                 _system,

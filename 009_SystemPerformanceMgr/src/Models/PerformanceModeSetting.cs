@@ -11,7 +11,7 @@ namespace SystemPerformanceMgr.Models
     [KnownType(typeof(PerformanceModeSetting))]
     public class PerformanceModeSetting : FeatureSettings
     {
-        public static FeatureType FEATURE_TYPE = FeatureType.PerformanceModePlugin;
+        public static FeatureType FEATURE_TYPE = FeatureType.CpuPowerMode;
 
         [DataMember]
         public int Index { get; set; }

@@ -37,14 +37,14 @@ namespace SystemPerformanceMgr.Models
                 Fan = null;
             }
             else {
-                // Types other than CPU and GPU_dGPU leave _fanType at its default value, so they
+                // Types other than Cpu and dGpu leave _fanType at its default value, so they
                 // match fan updates of that type.
                 switch (type) {
-                    case SystemDataType.CPU:
-                        _fanType = FanType.CPU;
+                    case SystemDataType.Cpu:
+                        _fanType = FanType.CPUFan;
                         break;
-                    case SystemDataType.GPU_dGPU:
-                        _fanType = FanType.dGPU;
+                    case SystemDataType.dGpu:
+                        _fanType = FanType.dGPUFan;
                         break;
                     default:
                         break;

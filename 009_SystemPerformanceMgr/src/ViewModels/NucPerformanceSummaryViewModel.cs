@@ -24,7 +24,7 @@ namespace SystemPerformanceMgr.ViewModels
         public NucPerformanceSummaryViewModel(IEventAggregator events, 
             IRegionManager regionManager, 
             INucPerformanceModeManager performanceModeManager, 
-            ICustomResourceManager resourceManager) : base(resourceManager, IconType.BolderIcon)
+            ICustomResourceManager resourceManager) : base(resourceManager, IconType.Performance)
         {
             _events = events;
             _regionManager = regionManager;
@@ -45,7 +45,7 @@ namespace SystemPerformanceMgr.ViewModels
                 _cpuMode = _performanceModeManager.CurrentPowerMode;
                 _fanMode = _performanceModeManager.CurrentFanMode;
                
-                CpuGauge = new UsageGaugeData(SystemDataType.CpuUsage, _events.GetEvent<UsageDataEvent>(), 0, GetString("Cpu"));
+                CpuGauge = new UsageGaugeData(SystemDataType.Cpu, _events.GetEvent<UsageDataEvent>(), 0, GetString("Cpu"));
                 _fans = new List<FanData>();
             }
         }

@@ -25,7 +25,7 @@ namespace SystemPerformanceMgr.ViewModels
 
         public NucPerformanceViewModel(IEventAggregator events, 
             INucPerformanceModeManager performanceModeManager,
-            ICustomResourceManager resourceManager) : base(resourceManager, IconType.BolderIcon)
+            ICustomResourceManager resourceManager) : base(resourceManager, IconType.Performance)
         {
             _events = events;
             _performanceModeManager = performanceModeManager;          
@@ -35,8 +35,8 @@ namespace SystemPerformanceMgr.ViewModels
             if (Supported)
             {
                 _events.GetEvent<FanStatusEvent>().Subscribe(UpdateFanStatus);
-                CpuGauge = new UsageGaugeData(SystemDataType.CpuUsage, _events.GetEvent<UsageDataEvent>(), 0, GetString("Cpu"));
-                dGpuGauge = new UsageGaugeData(SystemDataType.DgpuUsage, _events.GetEvent<UsageDataEvent>(), 0, GetString("dGpu"));
+                CpuGauge = new UsageGaugeData(SystemDataType.Cpu, _events.GetEvent<UsageDataEvent>(), 0, GetString("Cpu"));
+                dGpuGauge = new UsageGaugeData(SystemDataType.dGpu, _events.GetEvent<UsageDataEvent>(), 0, GetString("dGpu"));
                 _fans = new List<FanData>();
                 _currentBiosSetting = _performanceModeManager.CurrentBiosPowerSetting;
                 _cpuPowerModes = new ObservableCollection<PowerProfile>(_performanceModeManager.SupportedCpuModes);

@@ -22,7 +22,7 @@ namespace SystemPerformanceMgr.ViewModels
 	{
 		private const string CARD_TITLE_STRING = "SystemMonitorTitleString";
 		private const string DETAIL_CARD_NAME = "SystemMonitorCardView";
-		private const IconType CARD_ICON_TYPE = IconType.MonitorSummary;
+		private const IconType CARD_ICON_TYPE = IconType.SystemMonitor;
 
 		private readonly IEventAggregator _events;
 		private readonly ISystemMonitor _monitor;
@@ -53,11 +53,11 @@ namespace SystemPerformanceMgr.ViewModels
 
 			// Four zeroed placeholder gauges fix the card's slot order. Later updates replace them
 			// by data type.
-			UsageGaugeData CPUGauge = new UsageGaugeData(SystemDataType.PerClusterCpuUsage, _events.GetEvent<UsageDataEvent>(), 0, ResourceDictionaryConverter.GetString("Cpu"), 0);
-			UsageGaugeData iGPUGauge = new UsageGaugeData(SystemDataType.iGpuUsage, _events.GetEvent<UsageDataEvent>(), 0, ResourceDictionaryConverter.GetString("iGpu"), 0);
+			UsageGaugeData CPUGauge = new UsageGaugeData(SystemDataType.Cpu, _events.GetEvent<UsageDataEvent>(), 0, ResourceDictionaryConverter.GetString("Cpu"), 0);
+			UsageGaugeData iGPUGauge = new UsageGaugeData(SystemDataType.iGpu, _events.GetEvent<UsageDataEvent>(), 0, ResourceDictionaryConverter.GetString("iGpu"), 0);
 			// Memory and storage gauges carry no temperature.
-			UsageGaugeData MemoryGauge = new UsageGaugeData(SystemDataType.PhysicalMemoryUsage, _events.GetEvent<UsageDataEvent>(), 0, ResourceDictionaryConverter.GetString("Memory"), 0) { Temp = null };
-			UsageGaugeData StorageGauge = new UsageGaugeData(SystemDataType.PhysicalStorageUsage, _events.GetEvent<UsageDataEvent>(), 0, ResourceDictionaryConverter.GetString("Storage"), 0) { Temp = null };
+			UsageGaugeData MemoryGauge = new UsageGaugeData(SystemDataType.Memory, _events.GetEvent<UsageDataEvent>(), 0, ResourceDictionaryConverter.GetString("Memory"), 0) { Temp = null };
+			UsageGaugeData StorageGauge = new UsageGaugeData(SystemDataType.SSD0, _events.GetEvent<UsageDataEvent>(), 0, ResourceDictionaryConverter.GetString("Storage"), 0) { Temp = null };
 			_gauges = new ObservableCollection<UsageGaugeData>()
 			{
 				CPUGauge,
@@ -125,50 +125,20 @@ namespace SystemPerformanceMgr.ViewModels
 			{
 				switch (monitorData.Type)
 				{
-					case SystemDataType.CpuTotalUsage:
-						if (monitorData.Data.Count > 0)
-						{
-							AddSummaryData(monitorData.SummaryData);
-
-							// A total CPU reading takes over the iGPU slot, so the two never show
-							// side by side.
-							UsageGaugeData iGpu = Gauges.FirstOrDefault(x => x.Type == SystemDataType.iGpuUsage);
-							if (iGpu != null)
-							{
-								Application.Current.Dispatcher.Invoke(() =>
-								{
-									int index = Gauges.IndexOf(iGpu);
-									Gauges[index] = monitorData.Gauge;
-								});
-							}
-							ShowGauge(monitorData.Gauge);
-						}
-						break;
-					case SystemDataType.iGpuUsage:
-						AddSummaryData(monitorData.SummaryData);
-						// The iGPU gauge shows only while no total CPU gauge holds a slot.
-						UsageGaugeData cpu = Gauges.FirstOrDefault(x => x.Type == SystemDataType.CpuTotalUsage);
-						if (cpu == null)
-						{
-							ShowGauge(monitorData.Gauge);
-						}
-						break;
-					case SystemDataType.PhysicalMemoryUsage:
-					case SystemDataType.PhysicalStorageUsage:
-					case SystemDataType.PerClusterCpuUsage:
+					case SystemDataType.iGpu:
+					case SystemDataType.Memory:
+					case SystemDataType.SSD0:
+					case SystemDataType.SSD1:
+					case SystemDataType.SSD2:
+					case SystemDataType.Cpu:
 						AddSummaryData(monitorData.SummaryData);
 						ShowGauge(monitorData.Gauge);
 						break;
-					case SystemDataType.TPUUsage:
-					case SystemDataType.DedicatedGPUUsage:
-					case SystemDataType.DedicatedGPUMemoryUsage:
-					case SystemDataType.iGpuMemoryUsage:
-					case SystemDataType.HybridGpuUsage:
-					case SystemDataType.HybridGpuMemoryUsage:
-					case SystemDataType.NetworkUsage:
+					case SystemDataType.dGpu:
+					case SystemDataType.Network:
 						AddSummaryData(monitorData.SummaryData);
 						break;
-					case SystemDataType.HW:
+					case SystemDataType.Hardware:
 						// Hardware facts are added once and skipped when their first key is
 						// already present. An empty summary takes the collection itself; otherwise
 						// its pairs are appended on the UI thread.

@@ -20,7 +20,7 @@ namespace SystemPerformanceMgr.ViewModels
 	/// </summary>
 	public class SystemMonitorViewModel : BaseDetailViewModel
 	{
-        private const IconType ICON_TYPE = IconType.MonitorSummary;
+        private const IconType ICON_TYPE = IconType.SystemMonitor;
         private const string MAIN_CONTENT_REGION = "MainContentRegion";
 		private const string PROFILES_VIEW = "ProfilesView";
 		private const string PERCENT_SYMBOL_KEY = "PercentSymbol";
@@ -112,24 +112,20 @@ namespace SystemPerformanceMgr.ViewModels
 			{
 				switch (monitorData.Type)
 				{
-					case SystemDataType.CpuTotalUsage:
-					case SystemDataType.iGpuUsage:
-					case SystemDataType.PerClusterCpuUsage:
-					case SystemDataType.PhysicalMemoryUsage:
-					case SystemDataType.PhysicalStorageUsage:
-					case SystemDataType.TPUUsage:
-					case SystemDataType.DedicatedGPUUsage:
-					case SystemDataType.DedicatedGPUMemoryUsage:
-					case SystemDataType.iGpuMemoryUsage:
-					case SystemDataType.HybridGpuUsage:
-					case SystemDataType.HybridGpuMemoryUsage:
-					case SystemDataType.NetworkUsage:
+					case SystemDataType.Cpu:
+					case SystemDataType.iGpu:
+					case SystemDataType.Memory:
+					case SystemDataType.SSD0:
+					case SystemDataType.SSD1:
+					case SystemDataType.SSD2:
+					case SystemDataType.dGpu:
+					case SystemDataType.Network:
 						if (monitorData.Data.Count > 0)
 						{
 							Data.Add(monitorData);
 						}
 						break;
-					case SystemDataType.HW:
+					case SystemDataType.Hardware:
 						if (monitorData.Data.Count > 0)
 						{
 							// DataHw keeps the last non-empty hardware entry. An empty one leaves
