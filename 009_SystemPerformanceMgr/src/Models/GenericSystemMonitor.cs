@@ -5,6 +5,7 @@ using Prism.Mvvm;
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows.Forms;
 using SystemMonitorLibrary.Client;
@@ -123,8 +124,6 @@ namespace SystemPerformanceMgr.Models {
             Task<SystemMonitorLibrary.Hardware.Memory.MemoryInformationType> memoryInformationTask = _client.GetMemoryInformationAsync();
             Task<List<SystemMonitorLibrary.Hardware.Storage.StorageInformationType>> storageInformationTask = _client.GetStorageInformationAsync();
             Task<List<SystemMonitorLibrary.Hardware.Network.NetworkInformationType>> networkInformationTask = _client.GetNetworkInformationAsync();
-            // The network task is started but not in this list, so the loop never awaits it and
-            // its branch below is never reached. Network entries therefore stay empty.
             List<Task> tasks = new List<Task>() {
                 systemInformationTask,
                 batteryInformationTask,
@@ -133,6 +132,7 @@ namespace SystemPerformanceMgr.Models {
                 discreteGpuInformationTask,
                 memoryInformationTask,
                 storageInformationTask,
+                networkInformationTask,
             };
 
             while (tasks.Count > 0) {
@@ -181,7 +181,7 @@ namespace SystemPerformanceMgr.Models {
                 else if (TaskDone == networkInformationTask) {
                     if (networkInformationTask.Result != null) {
                         if (networkInformationTask.Result != null) {
-                            PopulateNetworkData(networkInformationTask.Result[0]);
+                            PopulateNetworkData(networkInformationTask.Result.FirstOrDefault());
                         }
                     }
                 }
@@ -438,8 +438,8 @@ namespace SystemPerformanceMgr.Models {
         }
 
         /// <summary>
-        /// Only the first adapter is passed in, and the caller indexes [0] without checking, so an
-        /// empty list would throw. This method publishes no usage event.
+        /// Only the first adapter is passed in, null when there is none. This method publishes no
+        /// usage event.
         /// </summary>
         private void PopulateNetworkData(SystemMonitorLibrary.Hardware.Network.NetworkInformationType networkInformation) {
             if (networkInformation == null) {
