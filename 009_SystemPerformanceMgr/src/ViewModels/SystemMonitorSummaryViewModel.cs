@@ -109,8 +109,11 @@ namespace SystemPerformanceMgr.ViewModels
 				}
 				else if (existingGauge.Label != Gauge.Label)
 				{
-					int index = Gauges.IndexOf(existingGauge);
-					Gauges[index] = Gauge;
+					Application.Current.Dispatcher.Invoke(() =>
+					{
+						int index = Gauges.IndexOf(existingGauge);
+						Gauges[index] = Gauge;
+					});
 				}
 				else
 				{
