@@ -143,7 +143,7 @@ namespace SystemPerformanceMgr.ViewModels
 						break;
 					case SystemDataType.Hardware:
 						// Hardware facts are added once and skipped when their first key is
-						// already present. An empty summary takes the collection itself; otherwise
+						// already present. An empty summary takes a copy of the collection; otherwise
 						// its pairs are appended on the UI thread.
 						if (monitorData.Data.Count > 0 && DataSummary.FirstOrDefault(x => x.Key == monitorData.Data.First().Key) == null)
 						{
@@ -153,7 +153,7 @@ namespace SystemPerformanceMgr.ViewModels
 							}
 							else
 							{
-								DataSummary = monitorData.Data;
+								DataSummary = new ObservableCollection<OrderedKeyValuePair>(monitorData.Data);
 							}
 						}
 						break;
