@@ -714,7 +714,8 @@ namespace NucLedMgr.Models
             switch (ColorType)
             {
                 case ColorType.SingleColor:
-                case ColorType.DualColor:
+                case ColorType.DualAmber:
+                case ColorType.DualWhite:
                     if (color == DualColor.ColorBlue)
                     {
                         newItems.Add(new ControlItem(redIndex, 0, true));

@@ -1,5 +1,4 @@
 using Infrastructure.Models;
-using Infrastructure.Util;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,7 +12,7 @@ namespace NucLedMgr.Models
     [JsonObject(MemberSerialization.OptIn)]
     public class LedProfile : FeatureSettings
     {
-        public static FeatureType FEATURE_TYPE = FeatureType.Leds;
+        public static FeatureType FEATURE_TYPE = FeatureType.ChassisLed;
 
         [JsonProperty]
         public string Name { get; set; }

@@ -13,7 +13,7 @@ namespace NucLedMgr.ViewModels
     /// </summary>
     public class AlexaLightbarViewModel : BaseSummaryViewModel
     {
-        const IconType CARD_ICON_TYPE = IconType.Lightbar;
+        const IconType CARD_ICON_TYPE = IconType.LightBar;
 
         private readonly ILoggerFacade _logger;
         private readonly AlexaServiceClient _client;

@@ -448,7 +448,7 @@ namespace NucLedMgr.ViewModels
             _smallLoadScreen = false;
 
             // With no app logo the Intel logo is shown; a logo is stored only when its kind is
-            // Nuc, so other kinds leave AppLogo null.
+            // Custom, so other kinds leave AppLogo null.
             var pair = resourceManager.AppLogo();
             if (pair.Key == AppLogoType.None)
             {
@@ -457,7 +457,7 @@ namespace NucLedMgr.ViewModels
             else
             {
                 ShowIntelLogo = false;
-                if (pair.Key == AppLogoType.Nuc)
+                if (pair.Key == AppLogoType.Custom)
                 {
                     AppLogo = pair.Value;
                 }

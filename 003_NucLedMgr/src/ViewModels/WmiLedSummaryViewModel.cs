@@ -133,10 +133,10 @@ namespace NucLedMgr.ViewModels
 			case AppLogoType.None:
 				ShowIntelLogo = true;
 				break;
-			case AppLogoType.Text:
+			case AppLogoType.Nuc:
 				ShowIntelLogo = false;
 				break;
-			case AppLogoType.Bitmap:
+			case AppLogoType.Custom:
 				ShowIntelLogo = false;
 				AppLogo = appLogo.Value;
 				break;

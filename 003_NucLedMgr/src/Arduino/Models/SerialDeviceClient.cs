@@ -165,9 +165,9 @@ namespace NucLedMgr.Arduino.Models
             try
             {
                 _ = serialDeviceAccess.ResetAllPattern(); // Should be 6 ACK
-                // The returned Task is not awaited; the one-second Sleep below blocks the calling
-                // thread and gives the controller time before the status read.
-                _ = SerialDeviceAccess.SendCommandDelayTime(); 
+                // The command delay and the one-second Sleep below block the calling thread and
+                // give the controller time before the status read.
+                SerialDeviceAccess.SendCommandDelayTime(); 
                 System.Threading.Thread.Sleep(1000);
                 SerialDeviceAccess.GetCurrentPatterns();
             }
