@@ -504,7 +504,9 @@ namespace NucLedMgr.Models
             {
                 if (settings.GetType() == typeof(LedProfile))
                 {
-
+                    // The saved profile of that name becomes current; an unknown name leaves the
+                    // current profile in place.
+                    CurrentProfile = GetProfileByName(((LedProfile)settings).Name) ?? CurrentProfile;
                 }
             }
         }
