@@ -369,8 +369,8 @@ namespace NucLedMgr.Models
             _currentPowerOption = PowerStateOptions.none;
             ColorType = WmiWrapper.GetColorType(LedType);
 
-            // Any value outside SingleColor..RGB reported by the device is treated as RGB.
-            if (ColorType > ColorType.RGB || ColorType < ColorType.SingleColor)
+            // Any value outside DualAmber..SingleColor reported by the device is treated as RGB.
+            if (ColorType < ColorType.DualAmber || ColorType > ColorType.SingleColor)
             {
                 ColorType = ColorType.RGB;
             }
@@ -524,13 +524,13 @@ namespace NucLedMgr.Models
                 _colorMgr, Colors.Transparent,
                 ColorChangeOccured));
 
-            colors.Add(new WmiColorPickerData(0, true, _gradient,
+            colors.Add(new WmiColorPickerData(1, true, _gradient,
                 _colorMgr, Colors.Transparent,
                 ColorChangeOccured));
-            colors.Add(new WmiColorPickerData(0, true, _gradient,
+            colors.Add(new WmiColorPickerData(2, true, _gradient,
                 _colorMgr, Colors.Transparent,
                 ColorChangeOccured));
-            colors.Add(new WmiColorPickerData(0, true, _gradient,
+            colors.Add(new WmiColorPickerData(3, true, _gradient,
                 _colorMgr, Colors.Transparent,
                 ColorChangeOccured));
 
