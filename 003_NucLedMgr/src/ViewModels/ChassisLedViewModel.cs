@@ -168,30 +168,14 @@ namespace NucLedMgr.ViewModels
         }
 
         /// <summary>
-        /// The mapping relies on ArduinoZones being ordered Skull, BottomRight, BottomLeft,
-        /// BottomFront at positions 0 to 3; with fewer than four entries the indexer throws. A null
-        /// argument or any other zone selects nothing.
+        /// Selects the zone of ArduinoZones whose Index is the given zone, whatever its position in
+        /// the list; a null argument or a zone not in the list selects nothing.
         /// </summary>
         void NewZone(MonsterCoveZone? SelectedZone)
         {
-            if (SelectedZone == null)
-                return;
-            
-            switch (SelectedZone)
-            {
-                case MonsterCoveZone.Skull:
-                    UpdateSelectedZone(ArduinoZones[0]);
-                    break;
-                case MonsterCoveZone.BottomRight:
-                    UpdateSelectedZone(ArduinoZones[1]);
-                    break;
-                case MonsterCoveZone.BottomLeft:
-                    UpdateSelectedZone(ArduinoZones[2]);
-                    break;
-                case MonsterCoveZone.BottomFront:
-                    UpdateSelectedZone(ArduinoZones[3]);
-                    break;
-            }
+            ArduinoLedData zone = ArduinoZones.FirstOrDefault(x => x.Index == SelectedZone);
+            if (zone != null)
+                UpdateSelectedZone(zone);
         }
 
         void UpdateSelectedZone(ArduinoLedData newSelection)
