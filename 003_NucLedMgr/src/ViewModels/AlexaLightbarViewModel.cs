@@ -79,8 +79,8 @@ namespace NucLedMgr.ViewModels
             // Check to see if installers are needed
             if (AlexaServiceClient.DownloadNeeded())
             {
-                // Reassigning On here has no lasting effect, because On is recomputed from the
-                // error flag and the response at the end of the constructor.
+                // The download-needed flag keeps On false when it is recomputed at the end of the
+                // constructor.
                 _on = false;
                 _downloadNeeded = true;
             }
@@ -111,8 +111,8 @@ namespace NucLedMgr.ViewModels
             }
 
             // Set the locally based on srvice response
-            // Will auto disable if error is on
-            _on = !_error && (bool)getResponse;
+            // Will auto disable if error is on or the app must be downloaded
+            _on = !_error && !_downloadNeeded && (bool)getResponse;
         }
 
         private void OpenLink()
