@@ -417,13 +417,13 @@ namespace SerialDeviceAccessLibrary
                         }
                         else
                         {
-                            // This result is overwritten by the general check just below.
+                            // The general check just below adds its errors to these.
                             parameterError = CheckPatternEightParameters(ledPattern);
                         }
                     }
 
                     // check parameters
-                    parameterError = CheckPatternParameters(ledPattern);
+                    parameterError.AddRange(CheckPatternParameters(ledPattern));
                     // A pattern with any parameter error sends nothing, because outRange stays
                     // empty.
                     if (parameterError.Count == 0)
@@ -494,6 +494,12 @@ namespace SerialDeviceAccessLibrary
         private static List<byte[]> TranslateLedPatternToMsg(LedPattern ledPattern)
         {
             List<byte[]> sysAckList = new List<byte[]>();
+            // Pattern 8 is always sent and stored under channel A, so the channel is forced before
+            // the command prefix and the cache key are taken from it.
+            if (ledPattern.patternIndex == 8)
+            {
+                ledPattern.channel = 0x41;
+            }
             // Channel byte as a one-character string, for example 0x41 becomes "A". It is both the
             // command prefix and the cache key.
             byte[] channel = ConvertStringtoUTF8ByteArray(Convert.ToChar(ledPattern.channel).ToString());
@@ -509,12 +515,6 @@ namespace SerialDeviceAccessLibrary
             if (ledPattern.patternIndex == 8)
             {
                 _isPattern8 = true;
-                // Pattern 8 is always stored under channel A. The command prefix, though, is the
-                // channel bytes computed above, which may still be the original letter.
-                if (ledPattern.channel != 0x41)
-                {
-                    ledPattern.channel = 0x41;
-                }
                 // Only fields that differ from the cached state are sent. For example, an
                 // unchanged pattern index with brightness going from 5 to 3 sends just "AV:3\n".
                 if (ledPattern.patternIndex != nowPatternParameters.patternIndex)
