@@ -578,7 +578,7 @@ namespace NucSoftwareStudio.Models
             // found or it cannot be read.
             switch (this._customAppSettings.LogoType)
             {
-                case AppLogoType.Intel:
+                case AppLogoType.Default:
                     break;
 
                 case AppLogoType.Nuc:
@@ -630,7 +630,7 @@ namespace NucSoftwareStudio.Models
                 // default value.
                 var iconType = iconTypes.FirstOrDefault(x => x.ToString().Equals(typeName));
 
-                if (iconType != IconType.NONE)
+                if (iconType != IconType.Error)
                 {
                     // SVG icons are rasterized 60 px high. Bitmap files keep their own size.
                     var logo = this.LoadBitmap(file, CUSTOM_SVG_ICON_HEIGHT);

@@ -2,7 +2,6 @@ using Infrastructure;
 using Infrastructure.Enums;
 using Infrastructure.Interfaces;
 using Infrastructure.Models;
-using Infrastructure.ModuleCommunication;
 
 using NucSoftwareStudio.Models;
 
@@ -123,7 +122,7 @@ namespace NucSoftwareStudio.ViewModels
             // The Intel logo only sets a flag; AppLogo is filled only for an OEM logo and stays
             // null otherwise. Neither property raises change notification, so both are set here
             // before binding.
-            if(logo.Key == AppLogoType.IntelLogo)
+            if(logo.Key == AppLogoType.Default)
             {
                 ShowIntelLogo = true;
             }
@@ -131,7 +130,7 @@ namespace NucSoftwareStudio.ViewModels
             {
                 ShowIntelLogo = false;
 
-                if (logo.Key == AppLogoType.OEMLogo)
+                if (logo.Key == AppLogoType.Custom)
                 {
                     AppLogo = logo.Value;
                 }

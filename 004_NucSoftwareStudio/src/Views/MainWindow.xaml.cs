@@ -55,9 +55,10 @@ namespace NucSoftwareStudio.Views
 
         private void EulaTextBox_Scroll(object sender, ScrollChangedEventArgs e)
         {
-            // If there is nothing to scroll over just return
+            // If there is nothing to scroll over, the whole text is in view and can be accepted
             if (((ScrollViewer)e.OriginalSource).ScrollableHeight == 0)
             {
+                AcceptButton.IsEnabled = true;
                 return;
             }
 
