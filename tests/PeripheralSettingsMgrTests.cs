@@ -95,6 +95,7 @@ namespace NucSoftwareStudio.Tests
         }
     }
 
+    [Collection("Profile folder")]
     public class ScheduledSettingsTests
     {
         [Fact]

@@ -6,6 +6,7 @@ using PowerProfile = PerformanceTuningLibrary.PowerProfile;
 
 namespace NucSoftwareStudio.Tests
 {
+    [Collection("Profile folder")]
     public class SystemPerformanceMgrTests
     {
         // Here neither the firmware's WMI class nor the driver exists, as on a machine without them.
