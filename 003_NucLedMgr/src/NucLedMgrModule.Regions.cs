@@ -41,6 +41,9 @@ namespace NucLedMgr
                         }
                         else
                         {
+                            // Started now, so the LED profile types are known before the saved
+                            // feature profiles are read, and it hears them when they are applied.
+                            _containerProvider.Resolve<ISettingsManager>();
                             _regionMgr.RegisterViewWithRegion(regionName, typeof(WmiLedSummaryView));
                         }
                         break;

@@ -12,6 +12,7 @@ namespace NucLedMgr
         private IRegionManager _regionMgr;
         private IEventAggregator _events;
         private IContainerRegistry _containerRegistry;
+        private IContainerProvider _containerProvider;
 
 
         /// <summary>
@@ -19,6 +20,7 @@ namespace NucLedMgr
         /// </summary>
         public void OnInitialized(IContainerProvider containerProvider)
         {
+            _containerProvider = containerProvider;
             _regionMgr = containerProvider.Resolve<IRegionManager>();
             _events = containerProvider.Resolve<IEventAggregator>();
             // Prism keeps a weak reference to the handler by default, so this module must stay
