@@ -20,8 +20,6 @@ namespace Prism.Ioc
     public interface IContainerProvider
     {
         object Resolve(Type type);
-
-        object Resolve(Type type, string name);
     }
 
     public interface IContainerExtension : IContainerRegistry, IContainerProvider
@@ -72,8 +70,6 @@ namespace Prism.Ioc
         public void Register(Type from, Type to, string name) => _container.RegisterType(from, to, name);
 
         public object Resolve(Type type) => _container.Resolve(type);
-
-        public object Resolve(Type type, string name) => _container.Resolve(type, name);
 
         public Type GetRegistrationType(string name)
         {

@@ -53,7 +53,7 @@ namespace Prism.Mvvm
             _pairs[typeof(TView)] = typeof(TViewModel);
         }
 
-        public static Type GetViewModelType(Type viewType)
+        private static Type GetViewModelType(Type viewType)
         {
             if (_pairs.TryGetValue(viewType, out Type paired))
             {

@@ -50,8 +50,6 @@ namespace Prism.Regions
 
     public interface IRegion
     {
-        string Name { get; }
-
         void RequestNavigate(string target);
 
         void RequestNavigate(string target, NavigationParameters navigationParameters);
@@ -129,7 +127,7 @@ namespace Prism.Regions
                 region.Host = host;
                 return;
             }
-            _regions[name] = region = new Region(name, this) { Host = host };
+            _regions[name] = region = new Region(this) { Host = host };
             if (_registeredViews.TryGetValue(name, out List<Type> types))
             {
                 foreach (Type type in types)
@@ -146,13 +144,10 @@ namespace Prism.Regions
             private ContentControl _host;
             private object _activeView;
 
-            public Region(string name, RegionManager manager)
+            public Region(RegionManager manager)
             {
-                Name = name;
                 _manager = manager;
             }
-
-            public string Name { get; }
 
             public ContentControl Host
             {
