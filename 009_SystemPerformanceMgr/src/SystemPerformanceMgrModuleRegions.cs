@@ -17,7 +17,7 @@ namespace SystemPerformanceMgr
         {
             foreach (Feature feature in features)
             {
-                string regionName = "ContentRegion" + feature.PriorityLevel + feature.Index;
+                string regionName = NavigationConstants.CONTENT_REGION + feature.PriorityLevel + feature.Index;
                 switch (feature.Type)
                 {
                     case FeatureType.SystemMonitor:

@@ -18,7 +18,7 @@ namespace UpdateMgr
                 {
                     continue;
                 }
-                string regionName = "ContentRegion" + feature.PriorityLevel + feature.Index;
+                string regionName = NavigationConstants.CONTENT_REGION + feature.PriorityLevel + feature.Index;
                 if (feature.PriorityLevel == 0)
                 {
                     _regionMgr.RegisterViewWithRegion(regionName, typeof(UpdateMgrButtonView));
