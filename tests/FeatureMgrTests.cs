@@ -172,6 +172,25 @@ namespace NucSoftwareStudio.Tests
         }
 
         [Fact]
+        public void ASaveBeforeTheProfilesAreReadGoesIntoTheStoredProfileAndTheLaterReadChangesNothing()
+        {
+            var applied = new List<FeatureSettings>();
+            ProfileManager earlier = StartProfileManager(new EventAggregator(), applied);
+            earlier.AddNewProfile("Office");
+            earlier.SelectProfileByName("Office");
+
+            // As the LED settings manager does while the home view is built: its type, then its save.
+            var events = new EventAggregator();
+            ProfileManager profiles = StartProfileManager(events, applied);
+            events.GetEvent<SaveFeatureSettingsEvent>().Publish(new FanSettings { Speed = 70 });
+            profiles.LoadSavedProfiles();
+
+            Assert.Equal("Office", profiles.SelectedProfile.ProfileName);
+            Assert.Equal(70, Assert.IsType<FanSettings>(Assert.Single(profiles.SelectedProfile.FeatureSettings)).Speed);
+            Assert.Equal(70, Assert.IsType<FanSettings>(Assert.Single(applied)).Speed);
+        }
+
+        [Fact]
         public void TheSelectedProfileNameIsKeptAcrossInstancesAndReplacesAnUnreadableFile()
         {
             File.WriteAllText(Path.Combine(ApplicationConstants.GetProfileFolderPath(), "NucSoftwareStudio.settings.xml"), "not xml");

@@ -14,8 +14,8 @@ namespace FeatureMgr
             // Created before any other module loads, so it hears the settings types and saves they publish.
             IProfileManager profileManager = containerProvider.Resolve<IProfileManager>();
 
-            // The infrastructure module is loaded before the first navigation so the shared
-            // services it registers exist when the profiles view resolves.
+            // The infrastructure module is loaded before the first navigation so the base settings
+            // type it publishes is known to the profile reader before any saved profile is read.
             containerProvider.Resolve<IModuleManager>().LoadModule("InfrastructureModule");
 
             // If we want to populate an initial view into a region, we need to call IRegionManager.RequestNavigate when the module is being initialized.

@@ -28,6 +28,7 @@ namespace FeatureMgr.Models
 
         private readonly List<Type> types = new List<Type> { typeof(ProfileFeatureList) };
         private readonly List<ProfileFeatureList> _profiles = new List<ProfileFeatureList>();
+        private bool _savedProfilesLoaded;
 
         public ProfileFeatureList SelectedProfile { get; private set; }
 
@@ -81,6 +82,13 @@ namespace FeatureMgr.Models
 
         public void LoadSavedProfiles()
         {
+            // Read once: a save that arrives first has read them already.
+            if (_savedProfilesLoaded)
+            {
+                return;
+            }
+            _savedProfilesLoaded = true;
+
             GetSavedProfiles();
 
             if (_profiles.Count == 0)
@@ -166,6 +174,8 @@ namespace FeatureMgr.Models
 
         private void AddSettings(FeatureSettings settings)
         {
+            LoadSavedProfiles();
+
             if (SelectedProfile != null) { 
                 SelectedProfile.AddFeatureSettings(settings);
             } else {
