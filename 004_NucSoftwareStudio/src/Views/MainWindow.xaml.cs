@@ -12,6 +12,8 @@ namespace NucSoftwareStudio.Views
 {
     public partial class MainWindow : Window
     {
+        private bool _eulaLoaded;
+
         public MainWindow()
         {
             InitializeComponent();
@@ -51,10 +53,24 @@ namespace NucSoftwareStudio.Views
             // Applied after Load, since the loaded RTF brings its own colours and would otherwise
             // override the box's foreground.
             documentTextRange.ApplyPropertyValue(TextElement.ForegroundProperty, richTextBox.Foreground);
+
+            // Scroll changes count from here on; a text that already fits may raise none, so it is measured now.
+            _eulaLoaded = true;
+            richTextBox.UpdateLayout();
+            if (richTextBox.ExtentHeight <= richTextBox.ViewportHeight)
+            {
+                AcceptButton.IsEnabled = true;
+            }
         }
 
         private void EulaTextBox_Scroll(object sender, ScrollChangedEventArgs e)
         {
+            // The first layout pass raises this for the still empty box.
+            if (!_eulaLoaded)
+            {
+                return;
+            }
+
             // If there is nothing to scroll over, the whole text is in view and can be accepted
             if (((ScrollViewer)e.OriginalSource).ScrollableHeight == 0)
             {
