@@ -796,6 +796,10 @@ namespace NucLedMgr.Models
             _colorMgr = colorMgr;
             _client = client;
 
+            // Assigned to the field, not the property, so this reload does not write back to
+            // the device; taken before the thread starts, so SetLeds always has them.
+            _controlItems = SelectedIndicator.GetControlItems();
+
             new Thread(thread =>
             {
                 if (_selectedIndicator != null && _selectedIndicator.IndicatorType == IndicatorType.PowerState)
@@ -819,10 +823,6 @@ namespace NucLedMgr.Models
                         S5Supported = multi.S5Supported;
                     }
                 }
-
-                // Assigned to the field, not the property, so this reload does not write back to
-                // the device.
-                _controlItems = SelectedIndicator.GetControlItems();
 
                 GetSelectedColors();
                 GetSupportedIndicators();
