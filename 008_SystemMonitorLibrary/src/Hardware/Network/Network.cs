@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Net.NetworkInformation;
+using System.Threading;
 
 namespace SystemMonitorLibrary.Hardware.Network
 {
@@ -32,21 +33,18 @@ namespace SystemMonitorLibrary.Hardware.Network
 
                     /// Retrieve the network statistics for upload and download speed.
                     uptimeStopWatch.Restart();
-                    // Both byte readings are taken within a very short span, so the difference is
-                    // often zero.
                     long firstDownloadStat = networkInterface.GetIPv4Statistics().BytesReceived;
                     long firstUploadStat = networkInterface.GetIPv4Statistics().BytesSent;
-                    // The elapsed time is taken between the two readings, and Math.Max(1, ...)
-                    // below prevents a division by zero when it is under a millisecond.
+                    // The second readings are taken a second later; the stopwatch measures the
+                    // interval between them.
+                    Thread.Sleep(1000);
                     double elapsedTime = uptimeStopWatch.Elapsed.TotalMilliseconds;
                     long secondDownloadStat = networkInterface.GetIPv4Statistics().BytesReceived;
                     long secondUploadStat = networkInterface.GetIPv4Statistics().BytesSent;
 
                     /// Calculate for download and upload speed.
-                    int downloadSpeed = (int)(secondDownloadStat - firstDownloadStat) * 1000 / 1024 / Math.Max(1, (int)elapsedTime);
-                    // The long difference is cast to int before multiplying by 1000, so a large
-                    // gap can overflow; 2048 bytes over 1 ms gives 2048*1000/1024/1 = 2000 KB/s.
-                    int uploadSpeed = (int)(secondUploadStat - firstUploadStat) * 1000 / 1024 / Math.Max(1, (int)elapsedTime);
+                    long downloadSpeed = (secondDownloadStat - firstDownloadStat) * 1000 / 1024 / Math.Max(1, (long)elapsedTime);
+                    long uploadSpeed = (secondUploadStat - firstUploadStat) * 1000 / 1024 / Math.Max(1, (long)elapsedTime);
 
                     /// Set the properties.
                     networkInformation.Name = networkInterface.Name;                   
