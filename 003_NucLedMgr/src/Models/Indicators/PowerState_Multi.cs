@@ -42,8 +42,7 @@ namespace NucLedMgr.Models.Indicators
 		}
 
 		/// <summary>
-		/// Takes the items as given and keeps their Supported flags. The private supported flags
-		/// stay false, so GetControlItems reports only colour items for a state built this way.
+		/// Takes the items as given and keeps their Supported flags.
 		/// </summary>
 		public PowerState_Multi(ControlItem brightness, ControlItem behavior, ControlItem frequency, byte colorRedIndex, byte greenIndex, byte blueIndex, ColorType colorType, Color color, PropertyChangedEventHandler controlItemChanged)
 		{
@@ -102,15 +101,15 @@ namespace NucLedMgr.Models.Indicators
 		public List<ControlItem> GetControlItems()
 		{
 			List<ControlItem> controlItems = new List<ControlItem>();
-			if (brightnessSupported)
+			if (Brightness.Supported)
 			{
 				controlItems.Add(new ControlItem(Brightness.Index, Brightness.Value, Brightness.Supported));
 			}
-			if (behaviorSupported)
+			if (Behavior.Supported)
 			{
 				controlItems.Add(new ControlItem(Behavior.Index, Behavior.Value, Behavior.Supported));
 			}
-			if (frequencySupported)
+			if (Frequency.Supported)
 			{
 				controlItems.Add(new ControlItem(Frequency.Index, Frequency.Value, Frequency.Supported));
 			}
