@@ -73,12 +73,12 @@ namespace NucLedMgr.Models.Indicators
                 {
                     case 0x04:
                         Behavior = new ControlItem(controlItem.Index, controlItem.Value, true);
+                        Behavior.PropertyChanged += UpdateControlItem;
                         behaviorSupported = true;
                         break;
                     case 0x00:
-                        // Saved brightness is discarded and reset to 50, while GetControlItems
-                        // reports 100.
-                        Brightness = new ControlItem(controlItem.Index, 50, true);
+                        Brightness = new ControlItem(controlItem.Index, controlItem.Value, true);
+                        Brightness.PropertyChanged += UpdateControlItem;
                         brightnessSupported = true;
                         break;
                     case 0x01:
@@ -171,8 +171,8 @@ namespace NucLedMgr.Models.Indicators
                         break;
                 }
             }
-            // ColorSetting is null for single colour, so this line throws for that type.
-            ColorSetting.SetColor(controlItems);
+            // ColorSetting is null for single colour, which has no colour items.
+            ColorSetting?.SetColor(controlItems);
         }
 
         public List<ControlItem> GetControlItems()
@@ -181,14 +181,13 @@ namespace NucLedMgr.Models.Indicators
 
             if (brightnessSupported)
             {
-                // Brightness is always reported as 100, whatever its stored value.
-                subItems.Add(new ControlItem(Brightness.Index, 100, Brightness.Supported));
+                subItems.Add(new ControlItem(Brightness.Index, Brightness.Value, Brightness.Supported));
             }
             if (behaviorSupported)
             {
                 subItems.Add(new ControlItem(Behavior.Index, Behavior.Value, Behavior.Supported));
             }
-            subItems.AddRange(ColorSetting.GetControlItems());
+            if (ColorSetting != null) subItems.AddRange(ColorSetting.GetControlItems());
 
             return subItems;
         }
