@@ -64,12 +64,13 @@ namespace NucLedMgr.Models.Indicators
         [JsonConstructor]
         public HDDIndicator_Single(ColorType colorType, List<ControlItem> controlItems)
         {
+            // An index missing from the list keeps an unsupported place holder.
+            Brightness = new ControlItem(0x00, false);
+            Behavior = new ControlItem(0x04, false);
             foreach (var item in controlItems)
             {
                 switch (item.Index)
                 {   //Index=0 corresponds to Brightness
-                    // Brightness and Behavior stay null when the saved list lacks index 0 or 4,
-                    // and GetControlItems or SetControlItems then fail.
                     case 0:
                         Brightness = new ControlItem(item.Index, 100, true);
                         break;
@@ -81,6 +82,8 @@ namespace NucLedMgr.Models.Indicators
                         break;
                 }
             }
+            Brightness.PropertyChanged += UpdateControlItem;
+            Behavior.PropertyChanged += UpdateControlItem;
             // The saved colour is not restored; blue is always used.
             Color color = Colors.Blue;
             InitializeColor(color);
