@@ -68,15 +68,13 @@ namespace NucLedMgr.Models.Indicators
                 switch (item.Index)
                 {
                     case 0:
-                        // Items rebuilt here have no PropertyChanged handler attached, unlike
-                        // those made by the hardware constructor.
                         Type = new ControlItem(item.Index, item.Value, true);
+                        Type.PropertyChanged += UpdateControlItem;
                         typeSupported = true;
                         break;
                     case 1:
-                        // Brightness is restored as 50 no matter what value was saved, and it is
-                        // not subscribed to change events.
-                        Brightness = new ControlItem(item.Index, (byte)50, true);
+                        Brightness = new ControlItem(item.Index, item.Value, true);
+                        Brightness.PropertyChanged += UpdateControlItem;
                         brightnessSupported = true;
                         break;
                     case 2:
@@ -130,8 +128,7 @@ namespace NucLedMgr.Models.Indicators
         {
             switch (ColorType)
             {
-                // Single colour leaves ColorSetting unassigned, and GetControlItems then
-                // dereferences it.
+                // Single colour leaves ColorSetting unassigned; it has no colour items.
                 case ColorType.SingleColor:
                     break;
 
@@ -229,7 +226,7 @@ namespace NucLedMgr.Models.Indicators
                 subItems.Add(new ControlItem(Type.Index, Type.Value, Type.Supported));
             }
 
-            subItems.AddRange(ColorSetting.GetControlItems());
+            if (ColorSetting != null) subItems.AddRange(ColorSetting.GetControlItems());
 
             return subItems;
         }
