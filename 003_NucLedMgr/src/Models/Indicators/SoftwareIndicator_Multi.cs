@@ -59,19 +59,20 @@ namespace NucLedMgr.Models.Indicators {
             foreach (ControlItem item in controlItems) {
                 switch (item.Index) {
                     case 0:
-                        // The stored brightness value is not read back; a restored indicator
-                        // always starts at 100, and any index 0 entry marks brightness as
-                        // supported.
-                        Brightness = new ControlItem(item.Index, (byte)100, true);
+                        // Any index 0 entry marks brightness as supported.
+                        Brightness = new ControlItem(item.Index, item.Value, true);
                         Brightness.PropertyChanged += UpdateControlItem;
+                        brightnessSupported = true;
                         break;
                     case 1:
                         Behavior = new ControlItem(item.Index, item.Value, true);
                         Behavior.PropertyChanged += UpdateControlItem;
+                        behaviorSupported = true;
                         break;
                     case 2:
                         Frequency = new ControlItem(item.Index, item.Value, true);
                         Frequency.PropertyChanged += UpdateControlItem;
+                        frequencySupported = true;
                         break;
                     case 3:
                         b = item.Value;
@@ -187,10 +188,9 @@ namespace NucLedMgr.Models.Indicators {
             foreach (ControlItem item in controlItems) {
                 switch (item.Index) {
                     case 0:
-                        // The incoming brightness value is ignored and 50 is set; only brightness
-                        // and behaviour are marked supported here, frequency keeps its earlier
-                        // flag.
-                        Brightness.Value = 50;
+                        // Only brightness and behaviour are marked supported here, frequency
+                        // keeps its earlier flag.
+                        Brightness.Value = item.Value;
                         brightnessSupported = true;
                         break;
                     case 1:
@@ -204,7 +204,7 @@ namespace NucLedMgr.Models.Indicators {
             }
             // The whole list, including indices 0 to 2, is passed on; the colour model picks out
             // its own indices.
-            ColorSetting.SetColor(controlItems);
+            ColorSetting?.SetColor(controlItems);
         }
 
         /// <summary>
@@ -224,7 +224,7 @@ namespace NucLedMgr.Models.Indicators {
             if (frequencySupported) {
                 items.Add(new ControlItem(Frequency.Index, Frequency.Value, Frequency.Supported));
             }
-            items.AddRange(ColorSetting.GetControlItems());
+            if (ColorSetting != null) items.AddRange(ColorSetting.GetControlItems());
             return items;
         }
     }
