@@ -21,6 +21,7 @@ namespace NucLedMgr.Models.Indicators {
 
         public WifiIndicator_Multi(ColorType colorType) {
             ColorType = colorType;
+            Brightness = new ControlItem(0, false);
             Brightness.PropertyChanged += UpdateControlItem;
         }
 
@@ -41,10 +42,8 @@ namespace NucLedMgr.Models.Indicators {
             foreach (ControlItem item in controlItems) {
                 switch (item.Index) {
                     case 0:
-                        Brightness = new ControlItem(item.Index, (byte)50, true);
-                        // The caller's item is overwritten with 50 so that the SetControlItems
-                        // call below copies 50 into Brightness as well.
-                        item.Value = 50;
+                        Brightness = new ControlItem(item.Index, item.Value, true);
+                        Brightness.PropertyChanged += UpdateControlItem;
                         break;
                     case 1:
                         b = item.Value;
@@ -119,7 +118,7 @@ namespace NucLedMgr.Models.Indicators {
             if (brightnessSupported) {
                 items.Add(new ControlItem(Brightness.Index, Brightness.Value, brightnessSupported));
             }
-            items.AddRange(ColorSetting.GetControlItems());
+            if (ColorSetting != null) items.AddRange(ColorSetting.GetControlItems());
             return items;
         }
 
@@ -149,9 +148,8 @@ namespace NucLedMgr.Models.Indicators {
                 }
             }
             
-            // No PropertyChanged handler is attached on this path, so brightness changes raise no
-            // ControlItemChanged.
             Brightness = new ControlItem(0, brightnessSupported);
+            Brightness.PropertyChanged += UpdateControlItem;
         }
 
         /// <summary>
