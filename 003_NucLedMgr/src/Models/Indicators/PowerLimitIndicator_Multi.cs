@@ -70,23 +70,24 @@ namespace NucLedMgr.Models.Indicators
 				{
 					case 0:
 						Indication = new ControlItem(item.Index, item.Value, true);
+						Indication.PropertyChanged += UpdateControlItem;
 						indicationSupported = true;
 						break;
 					case 1:
-						Brightness = new ControlItem(item.Index, 50, true);
+						Brightness = new ControlItem(item.Index, item.Value, true);
+						Brightness.PropertyChanged += UpdateControlItem;
 						brightnessSupported = true;
 						break;
 				}
 			}
 			ColorType = colorType;
 			ColorSetting = colorSetting;
-			// This runs SetControlItems, which needs Indication, Brightness and ColorSetting to
+			// This runs SetControlItems, which needs Indication and Brightness to
 			// exist. A saved list without index 0 or 1 leaves that field null.
 			ControlItems = controlItems;
 		}
 		/// <summary>
-		/// Rebuilds from raw control items with white as the default colour and brightness fixed at
-		/// 100. Handlers are not attached here, so later changes raise no ControlItemChanged.
+		/// Rebuilds from raw control items with white as the default colour.
 		/// </summary>
 		public PowerLimitIndicator_Multi(ColorType colorType, List<ControlItem> controlItems)
 		{
@@ -98,10 +99,12 @@ namespace NucLedMgr.Models.Indicators
 				{
 					case 0:
 						Indication = new ControlItem(item.Index, item.Value, true);
+						Indication.PropertyChanged += UpdateControlItem;
 						indicationSupported = true;
 						break;
 					case 1:
-						Brightness = new ControlItem(item.Index, 100, true);
+						Brightness = new ControlItem(item.Index, item.Value, true);
+						Brightness.PropertyChanged += UpdateControlItem;
 						brightnessSupported = true;
 						break;
 					case 2:
@@ -136,7 +139,7 @@ namespace NucLedMgr.Models.Indicators
 			}
 			// The colour setting picks out its own indices from the same list, so the whole list
 			// is passed unfiltered.
-			ColorSetting.SetColor(controlItems);
+			ColorSetting?.SetColor(controlItems);
 		}
 		/// <summary>
 		/// Only supported items are reported, in the order brightness, indication, then the colour
