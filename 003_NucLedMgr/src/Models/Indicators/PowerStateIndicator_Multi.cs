@@ -118,9 +118,9 @@ namespace NucLedMgr.Models.Indicators
 				switch (item.Index)
 				{
 					case 0:
-						// The saved item object itself is reused, and its brightness is
-						// overwritten with 50 on load. The same holds for the other three states.
-						s0B = item; s0B.Value = 50;
+						// The saved item object itself is reused. The same holds for the other
+						// three states.
+						s0B = item;
 						break;
 					case 1:
 						s0G = item;
@@ -138,7 +138,7 @@ namespace NucLedMgr.Models.Indicators
 						s0LedB = item;
 						break;
 					case 6:
-						s3B = item; s3B.Value = 50;
+						s3B = item;
 						break;
 					case 7:
 						s3G = item;
@@ -156,7 +156,7 @@ namespace NucLedMgr.Models.Indicators
 						s3LedB = item;
 						break;
 					case 12:
-						readyB = item; readyB.Value = 50;
+						readyB = item;
 						break;
 					case 13:
 						readyG = item;
@@ -174,7 +174,7 @@ namespace NucLedMgr.Models.Indicators
 						readyLedB = item;
 						break;
 					case 18:
-						s5B = item; s5B.Value = 50;
+						s5B = item;
 						break;
 					case 19:
 						s5G = item;
