@@ -77,8 +77,8 @@ namespace NucLedMgr.Models.Indicators
 			ReadyModeSupported = ReadyMode.SupportedState;
 			S5 = new PowerState_Multi(18, 19, 20, 21, 22, 23, supportedControlItems, colorType, color, UpdateControlItem);
 			S5Supported = S5.SupportedState;
-			// Writes the current values back through SetControlItems, which starts background
-			// tasks while ColorSetting still holds the state-level setting created above.
+			// Writes the current values back through SetControlItems, which waits for each
+			// state's task.
 			ControlItems = GetControlItems();
 			// The indicator-level colour uses indices 3 to 5, the same as S0's colour slots.
 			InitializeColor(color);
@@ -203,8 +203,7 @@ namespace NucLedMgr.Models.Indicators
 			ReadyModeSupported = ReadyMode.SupportedState;
 			S5 = new PowerState_Multi(s5B, s5G, s5R, 21, 22, 23, colorType, Color.FromRgb(s5LedR.Value, s5LedG.Value, s5LedB.Value), UpdateControlItem);
 			S5Supported = S5.SupportedState;
-			// This reapplies the saved values to the newly built states, running in background
-			// tasks.
+			// This reapplies the saved values to the newly built states, one state at a time.
 			ControlItems = controlItems;
 			// InitializeColor runs after the setter, so the indicator-level ColorSetting is
 			// replaced with S0's saved colour.
@@ -242,36 +241,36 @@ namespace NucLedMgr.Models.Indicators
 
 		public void SetControlItems(List<ControlItem> controlItems)
 		{
-			// Each state is updated in its own task and the method returns before they finish.
-			// Property change events may therefore fire off the calling thread and in any order.
+			// Each state is updated in its own task, and each task is waited for before the next
+			// starts. Property change events therefore fire off the calling thread.
 			Task.Run(() =>
 			{
 				if (S0Supported)
 				{
 					S0.SetControlItems(controlItems);
 				}
-			});
+			}).Wait();
 			Task.Run(() =>
 			{
 				if (S3Supported)
 				{
 					S3.SetControlItems(controlItems);
 				}
-			});
+			}).Wait();
 			Task.Run(() =>
 			{
 				if (ReadyModeSupported)
 				{
 					ReadyMode.SetControlItems(controlItems);
 				}
-			});
+			}).Wait();
 			Task.Run(() =>
 			{
 				if (S5Supported)
 				{
 					S5.SetControlItems(controlItems);
 				}
-			});
+			}).Wait();
 		}
 	}
 }

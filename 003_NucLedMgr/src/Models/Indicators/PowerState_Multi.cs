@@ -118,9 +118,9 @@ namespace NucLedMgr.Models.Indicators
 		}
 
 		/// <summary>
-		/// Control values are applied in a background task, while the colour is applied at once on
-		/// the caller's thread. The loop stops after three matches, so a duplicate index can use up
-		/// that count.
+		/// Control values are applied in a background task that is waited for, then the colour is
+		/// applied on the caller's thread. The loop stops after three matches, so a duplicate index
+		/// can use up that count.
 		/// </summary>
 		public void SetControlItems(List<ControlItem> controlItems)
 		{
@@ -149,7 +149,7 @@ namespace NucLedMgr.Models.Indicators
 						break;
 					}
 				}
-			});
+			}).Wait();
 			ColorSetting.SetColor(controlItems);
 		}
 	}
