@@ -62,8 +62,7 @@ namespace NucLedMgr.Models.Indicators
 			S3 = new PowerState_Single(6, 7, supportedControlItems, color);
 			S0Supported = S0.SupportedState;
 			S3Supported = S3.SupportedState;
-			// Change handlers are attached only here. Indicators loaded from JSON raise no
-			// ControlItemChanged.
+			ColorSetting = S0.Color;
 			S0.Brightness.PropertyChanged += UpdateControlItem;
 			S0.Behavior.PropertyChanged += UpdateControlItem;
 			S3.Brightness.PropertyChanged += UpdateControlItem;
@@ -75,17 +74,23 @@ namespace NucLedMgr.Models.Indicators
 		{
 			// The saved colour is not restored. Each state is loaded as blue.
 			Color s0Color = Colors.Blue;
-			var s0B = controlItems.FirstOrDefault(s => s.Index == 0);
-			var s0BHB = controlItems.FirstOrDefault(s => s.Index == 1);
+			var s0B = controlItems.FirstOrDefault(s => s.Index == 0) ?? new ControlItem(0, false);
+			var s0BHB = controlItems.FirstOrDefault(s => s.Index == 1) ?? new ControlItem(1, false);
 			// The argument order is behaviour first, then brightness, matching the constructor
-			// signature. If an index is missing, FirstOrDefault yields null and the constructor
-			// fails on it.
+			// signature. An index missing from the list gives an unsupported item.
 			S0 = new PowerState_Single(s0BHB, s0B, s0Color);
 
 			Color s3Color = Colors.Blue;
-			var s3B = controlItems.FirstOrDefault(s => s.Index == 6);
-			var s3BHB = controlItems.FirstOrDefault(s => s.Index == 7);
+			var s3B = controlItems.FirstOrDefault(s => s.Index == 6) ?? new ControlItem(6, false);
+			var s3BHB = controlItems.FirstOrDefault(s => s.Index == 7) ?? new ControlItem(7, false);
 			S3 = new PowerState_Single(s3BHB, s3B, s3Color);
+			S0Supported = S0.SupportedState;
+			S3Supported = S3.SupportedState;
+			ColorSetting = S0.Color;
+			S0.Brightness.PropertyChanged += UpdateControlItem;
+			S0.Behavior.PropertyChanged += UpdateControlItem;
+			S3.Brightness.PropertyChanged += UpdateControlItem;
+			S3.Behavior.PropertyChanged += UpdateControlItem;
 		}
 
 		public void SetControlItems(List<ControlItem> controlItems)

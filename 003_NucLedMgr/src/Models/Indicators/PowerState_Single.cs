@@ -46,11 +46,12 @@ namespace NucLedMgr.Models.Indicators
 		}
 
 		[JsonConstructor]
-		public PowerState_Single(ControlItem behavior, ControlItem brightness, Color color)
+		public PowerState_Single(ControlItem behavior, ControlItem brightness, Color stateColor)
 		{
-			Behavior = new ControlItem(behavior.Index, behavior.Value, true);
-			Brightness = new ControlItem(brightness.Index, brightness.Value, true);
-			Color = new SingleColor(color);
+			Behavior = new ControlItem(behavior.Index, behavior.Value, behavior.Supported);
+			Brightness = new ControlItem(brightness.Index, brightness.Value, brightness.Supported);
+			SupportedState = Brightness.Supported && Behavior.Supported;
+			Color = new SingleColor(stateColor);
 		}
 
 		public List<ControlItem> GetControlItems()
