@@ -156,9 +156,9 @@ namespace NucLedMgr.Models
         /// <param name="newColor">System.Windows.Media.Color</param>
         private void UpdateControlItems(Color newColor)
         {
-            if (newColor.R != Red.Value) { Red.Value = newColor.R; }
-            if (newColor.G != Green.Value) { Green.Value = newColor.G; }
-            if (newColor.B != Blue.Value) { Blue.Value = newColor.B; }
+            if (Red != null && newColor.R != Red.Value) { Red.Value = newColor.R; }
+            if (Green != null && newColor.G != Green.Value) { Green.Value = newColor.G; }
+            if (Blue != null && newColor.B != Blue.Value) { Blue.Value = newColor.B; }
         }
 
         /// <summary>
@@ -169,9 +169,9 @@ namespace NucLedMgr.Models
         public void SetColor(List<ControlItem> controlItems)
         {
             // A channel with no matching index in the list falls back to 0.
-            ControlItem redItem = controlItems.FirstOrDefault(i => i.Index == Red.Index);
-            ControlItem greenItem = controlItems.FirstOrDefault(i => i.Index == Green.Index);
-            ControlItem blueItem = controlItems.FirstOrDefault(i => i.Index == Blue.Index);
+            ControlItem redItem = controlItems.FirstOrDefault(i => i.Index == Red?.Index);
+            ControlItem greenItem = controlItems.FirstOrDefault(i => i.Index == Green?.Index);
+            ControlItem blueItem = controlItems.FirstOrDefault(i => i.Index == Blue?.Index);
             byte r = 0x00;
             byte g = 0x00;
             byte b = 0x00;
@@ -199,15 +199,15 @@ namespace NucLedMgr.Models
         public List<ControlItem> GetControlItems()
         {
             List<ControlItem> controlItems = new List<ControlItem>();
-            if (Red.Supported)
+            if (Red != null && Red.Supported)
             {
                 controlItems.Add(new ControlItem(Red.Index, Red.Value, Red.Supported));
             }
-            if (Green.Supported)
+            if (Green != null && Green.Supported)
             {
                 controlItems.Add(new ControlItem(Green.Index, Green.Value, Green.Supported));
             }
-            if (Blue.Supported)
+            if (Blue != null && Blue.Supported)
             {
                 controlItems.Add(new ControlItem(Blue.Index, Blue.Value, Blue.Supported));
             }
