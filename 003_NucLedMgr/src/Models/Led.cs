@@ -455,12 +455,13 @@ namespace NucLedMgr.Models
                 _selectedIndicator.ColorSetting.CurrentColor = SelectedColor;
             }
 
-            // Both tasks run at once, but only UpdateControlItems is awaited;
-            // SetBehaviorAndFrequency may still be running while the colours are rebuilt.
+            // SetBehaviorAndFrequency finishes before UpdateControlItems starts, so the items
+            // written carry the new indicator's behaviour and frequency.
             Task behaviorAndFreq = new Task(SetBehaviorAndFrequency);
             Task controlItems = new Task(UpdateControlItems);
 
             behaviorAndFreq.Start();
+            behaviorAndFreq.Wait();
             controlItems.Start();
             controlItems.Wait();
 
