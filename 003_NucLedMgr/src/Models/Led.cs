@@ -1072,9 +1072,9 @@ namespace NucLedMgr.Models
                         return new PowerStateIndicator_Single(ColorType, controlItems, color);
 
                     PowerStateIndicator_Multi multi = new PowerStateIndicator_Multi(ColorType, controlItems, color);
-                    // Changes S0Supported on this LED while it builds a candidate, so listing
-                    // indicators can change the flag for the active one.
-                    S0Supported = multi.ReadyModeSupported && multi.S5Supported;
+                    // Takes this LED's S0Supported from the candidate while it builds it; the
+                    // active indicator is never a power state here.
+                    S0Supported = multi.S0Supported;
                     return multi;
                 
                 case IndicatorType.Software:
