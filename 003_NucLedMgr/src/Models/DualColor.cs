@@ -40,7 +40,8 @@ namespace NucLedMgr.Models
         /// <summary>
         /// White color (white or amber)
         /// </summary>
-        public static Color ColorWhiteAmber;
+        [JsonIgnore]
+        public Color ColorWhiteAmber;
         #endregion
         #region Fields
         /// <summary>

@@ -11,8 +11,8 @@ namespace NucLedMgr.Models
 
         #region Constructors
         /// <summary>
-        /// Sets the shared static colours to blue and amber for all dual LEDs, then builds a
-        /// supported item from the given colour.
+        /// Sets this LED's colours to blue and amber, then builds a supported item from the given
+        /// colour.
         /// </summary>
         public DualColor_Amber(byte colorIndex, Color color, PropertyChangedEventHandler controlItemChanged)
         {
@@ -29,13 +29,11 @@ namespace NucLedMgr.Models
             _color = color;
         }
 
-        /// <summary>
-        /// This constructor leaves the static colours as they are. If no other dual constructor has
-        /// run yet, both are default colours and the mapping from the item value gives the wrong
-        /// result.
-        /// </summary>
         public DualColor_Amber(ControlItem color, PropertyChangedEventHandler controlItemChanged)
         {
+            ColorBlue = Colors.Blue;
+            ColorWhiteAmber = Color.FromRgb(0xFF, 0xBB, 0x00); //Amber
+
             SupportedColors = new List<Color>
             {
                 ColorBlue,

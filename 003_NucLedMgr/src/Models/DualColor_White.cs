@@ -10,7 +10,7 @@ namespace NucLedMgr.Models
     {
         #region Constructors
         /// <summary>
-        /// Sets the shared static colours to blue and white, replacing amber for every dual LED.
+        /// Sets this LED's colours to blue and white.
         /// </summary>
         public DualColor_White(byte colorIndex, Color color, PropertyChangedEventHandler controlItemChanged)
         {
@@ -27,12 +27,11 @@ namespace NucLedMgr.Models
             _color = color;
         }
 
-        /// <summary>
-        /// This constructor uses whatever static colours an earlier constructor left behind, so the
-        /// colour read from the item depends on construction order.
-        /// </summary>
         public DualColor_White(ControlItem color, PropertyChangedEventHandler controlItemChanged)
         {
+            ColorBlue = Colors.Blue;
+            ColorWhiteAmber = Colors.White;
+
             SupportedColors = new List<Color>
             {
                 ColorBlue,

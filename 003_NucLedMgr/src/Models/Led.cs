@@ -723,7 +723,7 @@ namespace NucLedMgr.Models
                         break;
                     }
 
-                    if (color == DualColor.ColorWhiteAmber)
+                    if (color == (SelectedIndicator.ColorSetting as DualColor)?.ColorWhiteAmber)
                     {
                         newItems.Add(new ControlItem(redIndex, 1, true));
                         break;
