@@ -455,12 +455,13 @@ namespace NucLedMgr.Models
                 _selectedIndicator.ColorSetting.CurrentColor = SelectedColor;
             }
 
-            // Both tasks run at once, but only UpdateControlItems is awaited;
-            // SetBehaviorAndFrequency may still be running while the colours are rebuilt.
+            // SetBehaviorAndFrequency finishes before UpdateControlItems starts, so the items
+            // written carry the new indicator's behaviour and frequency.
             Task behaviorAndFreq = new Task(SetBehaviorAndFrequency);
             Task controlItems = new Task(UpdateControlItems);
 
             behaviorAndFreq.Start();
+            behaviorAndFreq.Wait();
             controlItems.Start();
             controlItems.Wait();
 
@@ -722,7 +723,7 @@ namespace NucLedMgr.Models
                         break;
                     }
 
-                    if (color == DualColor.ColorWhiteAmber)
+                    if (color == (SelectedIndicator.ColorSetting as DualColor)?.ColorWhiteAmber)
                     {
                         newItems.Add(new ControlItem(redIndex, 1, true));
                         break;
@@ -1071,9 +1072,9 @@ namespace NucLedMgr.Models
                         return new PowerStateIndicator_Single(ColorType, controlItems, color);
 
                     PowerStateIndicator_Multi multi = new PowerStateIndicator_Multi(ColorType, controlItems, color);
-                    // Changes S0Supported on this LED while it builds a candidate, so listing
-                    // indicators can change the flag for the active one.
-                    S0Supported = multi.ReadyModeSupported && multi.S5Supported;
+                    // Takes this LED's S0Supported from the candidate while it builds it; the
+                    // active indicator is never a power state here.
+                    S0Supported = multi.S0Supported;
                     return multi;
                 
                 case IndicatorType.Software:
