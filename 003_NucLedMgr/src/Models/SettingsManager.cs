@@ -121,9 +121,8 @@ namespace NucLedMgr.Models
                 SetProperty(ref _selectedSetting, value);
                 if (SelectedSetting.SupportedIndicators != null)
                 {
-                    // This assigns the field directly, so no change notification is raised for
-                    // Indicators here. Indicators are sorted by type for display.
-                    _indicators = new ObservableCollection<IIndicator>(SelectedSetting.SupportedIndicators.OrderBy(Indicator => Indicator.IndicatorType));
+                    // Indicators are sorted by type for display.
+                    Indicators = new ObservableCollection<IIndicator>(SelectedSetting.SupportedIndicators.OrderBy(Indicator => Indicator.IndicatorType));
                     _selectedSetting.GetIndicatorFromCollection();
                 }
             }
@@ -202,15 +201,6 @@ namespace NucLedMgr.Models
                             {
                                 objL.SetInterfaces(_events, _colorMgr, _client);
                             }
-                            // Each LED property reads a field that PopulateLeds fills. The
-                            // notifications tell the bindings to read the properties again.
-                            RaisePropertyChanged("PowerButton");
-                            RaisePropertyChanged("Hdd");
-                            RaisePropertyChanged("Front1");
-                            RaisePropertyChanged("Front2");
-                            RaisePropertyChanged("Front3");
-                            RaisePropertyChanged("Skull");
-                            RaisePropertyChanged("Eyes");
                             value.InterfacesSet = true;
                         }
                     }
@@ -221,6 +211,15 @@ namespace NucLedMgr.Models
                         // per-LED fields. That must happen before SetLeds, which walks the sorted
                         // collection.
                         CurrentSettings = new ObservableCollection<Led>(_currentProfile.Leds);
+                        // Each LED property reads a field that PopulateLeds fills. The
+                        // notifications tell the bindings to read the properties again.
+                        RaisePropertyChanged("PowerButton");
+                        RaisePropertyChanged("Hdd");
+                        RaisePropertyChanged("Front1");
+                        RaisePropertyChanged("Front2");
+                        RaisePropertyChanged("Front3");
+                        RaisePropertyChanged("Skull");
+                        RaisePropertyChanged("Eyes");
 
                         // This writes the whole profile to the firmware. Every profile switch
                         // changes the physical lights, not only the UI.
@@ -326,11 +325,11 @@ namespace NucLedMgr.Models
                 }
                 else if (_currentProfile == null && Profiles.Count <= 0)
                 {
-                    // With no profiles, indexing throws, and the exception is only logged.
-                    // _currentProfile stays null when the Leds are read below.
+                    // With no profile loaded, a first profile is built from the LEDs' current
+                    // settings, as for an empty folder.
                     try
                     {
-                        _currentProfile = Profiles[0];
+                        CreateFirstProfile();
                     }
                     catch (Exception objException)
                     {
@@ -610,9 +609,14 @@ namespace NucLedMgr.Models
             Profiles.Remove(actualFile);
 
             _currentProfile = GetProfileByName(profileName);
-            foreach (var objL in _currentProfile.Leds)
+            // A newest file that failed to load leaves _currentProfile null for the constructor's
+            // fallbacks.
+            if (_currentProfile != null)
             {
-                objL.SetInterfaces(_events, _colorMgr, _client);
+                foreach (var objL in _currentProfile.Leds)
+                {
+                    objL.SetInterfaces(_events, _colorMgr, _client);
+                }
             }
             
             // After the current is done, now deal with everything else.
@@ -688,7 +692,7 @@ namespace NucLedMgr.Models
         /// <param name="names">The names of the list of profiles</param>
         public void RemoveProfiles(List<string> names)
         {
-            Task.Run(() =>
+            Task removal = Task.Run(() =>
             {
                 foreach (string name in names)
                 {
@@ -699,15 +703,15 @@ namespace NucLedMgr.Models
                     {
                         if (profile.Name.Equals(CurrentProfile.Name))
                         {
-                            // Removing the current profile first switches to "Default", or else
-                            // the first profile. The switch happens before the removal, so the
-                            // fallback can still pick the profile being removed if it is "Default"
-                            // or first.
-                            CurrentProfile = GetProfileByName("Default");
-                            if (CurrentProfile == null)
+                            // Removing the current profile first switches to "Default", or to the
+                            // first other profile when there is no "Default" or it is the one
+                            // being removed.
+                            LedProfile fallback = GetProfileByName("Default");
+                            if (fallback == null || fallback == profile)
                             {
-                                CurrentProfile = Profiles[0];
+                                fallback = Profiles.First(p => p != profile);
                             }
+                            CurrentProfile = fallback;
                         }
                         Application.Current.Dispatcher.Invoke(() =>
                         {
@@ -720,9 +724,9 @@ namespace NucLedMgr.Models
                 }
             });
 
-            // This second task runs at the same time as the first. It deletes files by name only
-            // while the profile can still be found in the list.
-            Task.Run(() =>
+            // This second task runs after the first. It deletes files by name only while the
+            // profile can still be found in the list.
+            removal.ContinueWith(t =>
             {
                 foreach (string name in names)
                 {
