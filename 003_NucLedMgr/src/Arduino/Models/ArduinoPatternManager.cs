@@ -133,7 +133,8 @@ namespace NucLedMgr.Arduino.Models
     {
       if (File.Exists(GetPreviousProfilePath()))
       {
-        return SeltezaJsonSerializer.Deserialize <List<LedPattern>> (GetPreviousProfilePath(), new List <Type> () { typeof (LedPattern) }, null);
+        // An unreadable file gives null, and is taken as no saved patterns.
+        return SeltezaJsonSerializer.Deserialize <List<LedPattern>> (GetPreviousProfilePath(), new List <Type> () { typeof (LedPattern) }, null) ?? new List<LedPattern> ();
       }
       return new List<LedPattern> ();
     }
@@ -236,13 +237,17 @@ namespace NucLedMgr.Arduino.Models
     // Called when this object is about to be released/collected by the garbage collector
     ~ArduinoPatternManager()
     {
-      // Save settings for next application start from last set.
-      List<LedPattern> savedPatterns = new List<LedPattern>();
-      foreach (var zone in ArduinoZones)
+      // Save settings for next application start from last set. A manager whose constructor
+      // failed has no zones, and the saved file is left as it is.
+      if (ArduinoZones != null)
       {
-        savedPatterns.Add(zone.PreviousPattern);
+        List<LedPattern> savedPatterns = new List<LedPattern>();
+        foreach (var zone in ArduinoZones)
+        {
+          savedPatterns.Add(zone.PreviousPattern);
+        }
+        SeltezaJsonSerializer.Serialize<List<LedPattern>>(savedPatterns, GetPreviousProfilePath());
       }
-      SeltezaJsonSerializer.Serialize<List<LedPattern>>(savedPatterns, GetPreviousProfilePath());
 
       _client.Disconnect();
     }
