@@ -55,6 +55,33 @@ namespace NucSoftwareStudio.Tests
         }
 
         [Fact]
+        public void DeviceMockTakesCommandsWithNoStatusListener()
+        {
+            var device = new SerialDeviceAccessMock();
+            byte channel = SerialDeviceClient.ConvertZoneToChannel(MonsterCoveZone.BottomLeft);
+
+            device.SetLEDPattern(new List<LedPattern> { new LedPattern(channel, 2, 40, 3, 0, 4) });
+            Assert.True(device.DisableAll());
+
+            LedStatus reported = null;
+            device.CurrentStatusChanged += status => reported = status;
+            device.GetCurrentPatterns();
+            Assert.Equal(2, reported.LedPatternList.Single(p => p.channel == channel).patternIndex);
+            Assert.Equal(BntStatus.Off, reported.ButtonStatus);
+        }
+
+        [Fact]
+        public void SharedDeviceMockKeepsItsListeners()
+        {
+            LedStatus reported = null;
+            SerialDeviceAccessMock.GetSerialDeviceAccessInstance.CurrentStatusChanged += status => reported = status;
+
+            SerialDeviceAccessMock.GetSerialDeviceAccessInstance.EnableAll();
+
+            Assert.Equal(BntStatus.On, reported.ButtonStatus);
+        }
+
+        [Fact]
         public void LedQueriesSendTheirCommandAndReadTheReply()
         {
             var calls = new List<Tuple<string, byte[]>>();

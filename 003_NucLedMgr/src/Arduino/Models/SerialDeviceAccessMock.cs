@@ -110,12 +110,23 @@ namespace NucLedMgr.Arduino.Models
 
 
         private static readonly object _singletonCreationLock = new object();
+        private static SerialDeviceAccessMock _serialDeviceAccess;
 
         /// <summary>
-        /// Each read of this property builds a new instance, so callers that read it twice get
-        /// separate states.
+        /// One shared instance, built on the first read, as the real device access keeps.
         /// </summary>
-        public static SerialDeviceAccessMock GetSerialDeviceAccessInstance => new SerialDeviceAccessMock();
+        public static SerialDeviceAccessMock GetSerialDeviceAccessInstance
+        {
+            get
+            {
+                lock (_singletonCreationLock)
+                {
+                    if (_serialDeviceAccess == null)
+                        _serialDeviceAccess = new SerialDeviceAccessMock();
+                }
+                return _serialDeviceAccess;
+            }
+        }
 
         public LEDPatternType GetSupportedPatterns()
         {
@@ -299,9 +310,7 @@ namespace NucLedMgr.Arduino.Models
                 LedPatternList = _currentPatterns,
                 ButtonStatus = _buttonStatus
             };
-            // The event is invoked without a null check, so it throws NullReferenceException when
-            // nobody is subscribed.
-            CurrentStatusChanged(setChange);
+            CurrentStatusChanged?.Invoke(setChange);
         }
 
         private bool ThreeColorPattern(byte PatternIndex)
@@ -331,7 +340,7 @@ namespace NucLedMgr.Arduino.Models
                 LedPatternList = _currentPatterns,
                 ButtonStatus = _buttonStatus
             };
-            CurrentStatusChanged(setChange);
+            CurrentStatusChanged?.Invoke(setChange);
         }
 
         public string GetControllerIdentifier()
@@ -371,7 +380,7 @@ namespace NucLedMgr.Arduino.Models
                 LedPatternList = _currentPatterns,
                 ButtonStatus = _buttonStatus
             };
-            CurrentStatusChanged(setChange);
+            CurrentStatusChanged?.Invoke(setChange);
             return true;
         }
 
@@ -383,7 +392,7 @@ namespace NucLedMgr.Arduino.Models
                 LedPatternList = _currentPatterns,
                 ButtonStatus = _buttonStatus
             };
-            CurrentStatusChanged(setChange);
+            CurrentStatusChanged?.Invoke(setChange);
             return true;
         }
         
