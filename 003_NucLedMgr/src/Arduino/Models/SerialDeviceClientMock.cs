@@ -69,9 +69,7 @@ namespace NucLedMgr.Arduino.Models
             VerifySerialDeviceAccessInstance();
             try
             {
-                // These calls go through the SerialDeviceAccess type, not through the mock
-                // instance held in serialDeviceAccess.
-                SerialDeviceAccess.SetDeviceInfo(MONSTER_COVE_VID, MONSTER_COVE_PID);
+                serialDeviceAccess.SetDeviceInfo(MONSTER_COVE_VID, MONSTER_COVE_PID);
             }
             catch (Exception ex)
             {
@@ -84,7 +82,7 @@ namespace NucLedMgr.Arduino.Models
             VerifySerialDeviceAccessInstance();
             try
             {
-                SerialDeviceAccess.SetSendCommandDelayTime(delay);
+                serialDeviceAccess.SetSendCommandDelayTime(delay);
             }
             catch (Exception ex)
             {
@@ -97,7 +95,7 @@ namespace NucLedMgr.Arduino.Models
         {
             try
             {
-                return SerialDeviceAccess.GetControllerIdentifier();
+                return serialDeviceAccess.GetControllerIdentifier();
             }
             catch (Exception ex)
             {
@@ -112,7 +110,7 @@ namespace NucLedMgr.Arduino.Models
             if (serialDeviceAccess is null)
             {
                 VerifySerialDeviceAccessInstance();
-                SerialDeviceAccess.SetDeviceInfo(MONSTER_COVE_VID, MONSTER_COVE_PID);
+                serialDeviceAccess.SetDeviceInfo(MONSTER_COVE_VID, MONSTER_COVE_PID);
 
                 Connect();
             }
@@ -124,6 +122,8 @@ namespace NucLedMgr.Arduino.Models
             {
                 serialDeviceAccess = new SerialDeviceAccessMock();
                 serialDeviceAccess.SetDeviceInfo(MONSTER_COVE_VID, MONSTER_COVE_PID);
+                serialDeviceAccess.BtnStatusChanged += SerialDeviceAccess_BtnStatusChanged;
+                serialDeviceAccess.CurrentStatusChanged += SerialDeviceAccess_CurrentStatusChanged;
             }
 
             try
@@ -145,7 +145,7 @@ namespace NucLedMgr.Arduino.Models
                     Connected = false;
                     serialDeviceAccess.DisconnectFromDevice();
                     // After a disconnect, the next Connect builds a fresh mock, so earlier pattern
-                    // state and event subscriptions are lost.
+                    // state is lost.
                     serialDeviceAccess = null;
                 }
                 catch (Exception ex)
