@@ -99,10 +99,9 @@ namespace NucLedMgr
             catch (Exception ex)
             {
                 _logger.Log(SeltezaDebugLogger.ExceptionMessageFormatter(ex), Category.Exception, Priority.High);
+                return false;
             }
 
-            // Errors other than endpoint-not-found are logged and still return true, even though
-            // the setting was not applied.
             return true;
         }
 
@@ -254,8 +253,8 @@ namespace NucLedMgr
         }
 
         /// <summary>
-        /// Like CpuServiceClient, this aborts the factory but keeps it, so CreateProxy reuses the
-        /// aborted factory.
+        /// Like CpuServiceClient, this aborts and clears the faulted factory, so CreateProxy makes a
+        /// new one.
         /// </summary>
         private void FactoryFaulted(object sender, EventArgs e)
         {
@@ -276,6 +275,7 @@ namespace NucLedMgr
             {
                 _logger.Log(SeltezaDebugLogger.ExceptionMessageFormatter(ex), Category.Exception, Priority.High);
             }
+            _factory = null;
 
             CreateProxy();
         }

@@ -68,7 +68,8 @@ namespace NucLedMgr
         }
 
         /// <summary>
-        /// The factory is made once and reused; only the channel is made again after a fault.
+        /// The factory is made when there is none and then reused; a channel fault makes only the
+        /// channel again.
         /// </summary>
         private void CreateProxy()
         {
@@ -145,8 +146,8 @@ namespace NucLedMgr
         }
 
         /// <summary>
-        /// This aborts the factory but keeps the field set, so CreateProxy does not make a new
-        /// factory and keeps using the aborted one.
+        /// A faulted factory cannot be used again, so it is aborted and cleared, and CreateProxy
+        /// makes a new one.
         /// </summary>
         private void FactoryFaulted(object sender, EventArgs e)
         {
@@ -167,6 +168,7 @@ namespace NucLedMgr
             {
                 _logger.Log(SeltezaDebugLogger.ExceptionMessageFormatter(ex), Category.Exception, Priority.High);
             }
+            _factory = null;
 
             CreateProxy();
         }
