@@ -82,9 +82,9 @@ namespace NucLedMgr.Models
                         colors.Remove(colors[i]);
                 }
 
-                // Checks the Rainbow flag on the first item only, and throws if the collection is
-                // empty.
-                if (wmiCpData[0].Rainbow)
+                // Checks the Rainbow flag on the first item only; an empty collection gets the
+                // vertical brush.
+                if (wmiCpData.Count > 0 && wmiCpData[0].Rainbow)
                     return HorzGradient(colors);
                 else
                     return VertGradient(colors);
