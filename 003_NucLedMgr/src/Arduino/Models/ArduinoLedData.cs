@@ -66,8 +66,8 @@ namespace NucLedMgr.Arduino.Models
 
         SetProperty(ref _selectedPattern, value);
         UpdateMultiColor();
-        UpdateColorSelection();
         UpdateSupportedFeatures();
+        UpdateColorSelection();
         RefreshUi();
 
         // The false flag marks a full pattern change, as opposed to the set-only updates sent
