@@ -67,25 +67,31 @@ namespace NucLedMgr
         #region Service Messages
         public void AddSetting(Models.CpuIndicator setting)
         {
-            // SingleOrDefault throws if two entries share a LedType, so the one-per-type rule must
-            // hold.
-            Models.CpuIndicator s = CpuLeds.SingleOrDefault(x => x.LedType == setting.LedType);
-            if (s != null)
+            lock (CpuLeds)
             {
-                CpuLeds.Remove(s);
+                // SingleOrDefault throws if two entries share a LedType, so the one-per-type rule must
+                // hold.
+                Models.CpuIndicator s = CpuLeds.SingleOrDefault(x => x.LedType == setting.LedType);
+                if (s != null)
+                {
+                    CpuLeds.Remove(s);
+                }
+                CpuLeds.Add(setting);
+                // Repaints right away with the last CpuUsage rather than waiting for the next reading.
+                updateColors();
             }
-            CpuLeds.Add(setting);
-            // Repaints right away with the last CpuUsage rather than waiting for the next reading.
-            updateColors();
         }
 
 
         public void RemoveSetting(Models.CpuIndicator setting)
         {
-            Models.CpuIndicator s = CpuLeds.SingleOrDefault(x => x.LedType == setting.LedType);
-            if (s != null)
+            lock (CpuLeds)
             {
-                CpuLeds.Remove(s);
+                Models.CpuIndicator s = CpuLeds.SingleOrDefault(x => x.LedType == setting.LedType);
+                if (s != null)
+                {
+                    CpuLeds.Remove(s);
+                }
             }
         }
         #endregion
@@ -129,44 +135,47 @@ namespace NucLedMgr
         #region LED Functions
         private void updateColors()
         {
-            foreach (Models.CpuIndicator x in CpuLeds)
+            lock (CpuLeds)
             {
-                // In green-to-red mode the colour runs from GREEN to RED; otherwise it runs from
-                // BLACK up to the chosen custom colour.
-                System.Windows.Media.Color color1 = (x.GreenToRed == true) ? CpuServiceConstants.GREEN : CpuServiceConstants.BLACK;
-                System.Windows.Media.Color color2 = (x.GreenToRed == true) ? CpuServiceConstants.RED : x.CustomColor;
-                double ratio;
-                // Load falls into five steps: below 30 gives 0, 30 to 50 gives 0.25, 50 to 70
-                // gives 0.5, 70 to 90 gives 0.75, and 90 or above gives 1.
-                if (CpuUsage < 30)
+                foreach (Models.CpuIndicator x in CpuLeds)
                 {
-                    ratio = 0;
-                }
-                else if (CpuUsage >= 30 && CpuUsage < 50)
-                {
-                    ratio = 0.25;
-                }
-                else if (CpuUsage >= 50 && CpuUsage < 70)
-                {
-                    ratio = 0.5;
-                }
-                else if (CpuUsage >= 70 && CpuUsage < 90)
-                {
-                    ratio = 0.75;
-                }
-                else
-                {
-                    ratio = 1;
-                }
-                byte rRaw = Interpolate(color1.R, color2.R, ratio);
-                byte bRaw = Interpolate(color1.B, color2.B, ratio);
-                byte gRaw = Interpolate(color1.G, color2.G, ratio);
+                    // In green-to-red mode the colour runs from GREEN to RED; otherwise it runs from
+                    // BLACK up to the chosen custom colour.
+                    System.Windows.Media.Color color1 = (x.GreenToRed == true) ? CpuServiceConstants.GREEN : CpuServiceConstants.BLACK;
+                    System.Windows.Media.Color color2 = (x.GreenToRed == true) ? CpuServiceConstants.RED : x.CustomColor;
+                    double ratio;
+                    // Load falls into five steps: below 30 gives 0, 30 to 50 gives 0.25, 50 to 70
+                    // gives 0.5, 70 to 90 gives 0.75, and 90 or above gives 1.
+                    if (CpuUsage < 30)
+                    {
+                        ratio = 0;
+                    }
+                    else if (CpuUsage >= 30 && CpuUsage < 50)
+                    {
+                        ratio = 0.25;
+                    }
+                    else if (CpuUsage >= 50 && CpuUsage < 70)
+                    {
+                        ratio = 0.5;
+                    }
+                    else if (CpuUsage >= 70 && CpuUsage < 90)
+                    {
+                        ratio = 0.75;
+                    }
+                    else
+                    {
+                        ratio = 1;
+                    }
+                    byte rRaw = Interpolate(color1.R, color2.R, ratio);
+                    byte bRaw = Interpolate(color1.B, color2.B, ratio);
+                    byte gRaw = Interpolate(color1.G, color2.G, ratio);
 
-                // Each colour channel is written in its own call: 0x03 takes red, 0x04 green and
-                // 0x05 blue, so the blue write comes before green.
-                Models.WmiWrapper.SetControlItem(x.LedType, Models.IndicatorType.Software, 0x03, rRaw);
-                Models.WmiWrapper.SetControlItem(x.LedType, Models.IndicatorType.Software, 0x05, bRaw);
-                Models.WmiWrapper.SetControlItem(x.LedType, Models.IndicatorType.Software, 0x04, gRaw);
+                    // Each colour channel is written in its own call: 0x03 takes red, 0x04 green and
+                    // 0x05 blue, so the blue write comes before green.
+                    Models.WmiWrapper.SetControlItem(x.LedType, Models.IndicatorType.Software, 0x03, rRaw);
+                    Models.WmiWrapper.SetControlItem(x.LedType, Models.IndicatorType.Software, 0x05, bRaw);
+                    Models.WmiWrapper.SetControlItem(x.LedType, Models.IndicatorType.Software, 0x04, gRaw);
+                }
             }
         }
 
