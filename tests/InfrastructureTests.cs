@@ -52,6 +52,18 @@ namespace NucSoftwareStudio.Tests
         }
 
         [Fact]
+        public void AReadWithAnErrorHandlerKeepsTheDerivedType()
+        {
+            string path = Path.Combine(_folder, "settings.json");
+            var knownTypes = new List<Type> { typeof(List<FeatureSettings>), typeof(FeatureSettings), typeof(LightSettings) };
+            SeltezaJsonSerializer.SerializeWithBinding(new List<FeatureSettings> { new LightSettings { Brightness = 7 } }, path, knownTypes);
+
+            var read = SeltezaJsonSerializer.DeserializeWithBinding<List<FeatureSettings>>(path, knownTypes, (sender, e) => { });
+
+            Assert.Equal(7, Assert.IsType<LightSettings>(Assert.Single(read)).Brightness);
+        }
+
+        [Fact]
         public void BinderRefusesATypeNotInItsList()
         {
             string path = Path.Combine(_folder, "settings.json");

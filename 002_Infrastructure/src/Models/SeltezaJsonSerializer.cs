@@ -83,11 +83,12 @@ namespace Infrastructure.Models {
 				return result;
 			}
 
-			// When an error handler is given, these settings carry no TypeNameHandling or binder,
-			// so $type entries are not used to pick derived types.
+			// Both reads use the type names and binder SerializeWithBinding writes with.
 			try {
 				if (errorHandler != null) {
 					result = JsonConvert.DeserializeObject<T>(File.ReadAllText(path), new JsonSerializerSettings() {
+						TypeNameHandling = TypeNameHandling.Objects,
+						SerializationBinder = knownTypesBinder,
 						Error = errorHandler
 					});
 				} else {
