@@ -4,9 +4,11 @@ using System.IO;
 using System.Linq;
 using System.Reflection;
 using ContextSensingClient;
+using Newtonsoft.Json;
 using Infrastructure.Models;
 using PeripheralSettingsMgr.Events;
 using PeripheralSettingsMgr.Models;
+using PeripheralSettingsMgr.Models.DisplayModes;
 using PeripheralSettingsMgr.Models.HumanPresence;
 using Prism.Events;
 using Xunit;
@@ -92,6 +94,21 @@ namespace NucSoftwareStudio.Tests
                 Assert.Equal(FeatureProperty.EnabledEvents, eventsSent.FeatureProperty);
                 Assert.Equal(AppEvents, (IEnumerable<string>)eventsSent.Data);
             }
+        }
+    }
+
+    public class DisplayModeProfileTests
+    {
+        [Fact]
+        public void AProfileReadFromJsonCanBeSelected()
+        {
+            string json = JsonConvert.SerializeObject(new DisplayModeProfile(new List<MonitorSetting>(), null, "Work"));
+
+            var read = JsonConvert.DeserializeObject<DisplayModeProfile>(json);
+            read.SelectItem.Execute(null);
+
+            Assert.Equal("Work", read.Name);
+            Assert.True(read.Selected);
         }
     }
 

@@ -116,6 +116,7 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
             this.Default = Default;
             this.Monitors = monitors;
 
+            _selectItem = new DelegateCommand(delegate { Selected = true; });
         }
 
         /// <summary>
