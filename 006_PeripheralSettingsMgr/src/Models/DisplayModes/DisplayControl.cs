@@ -298,7 +298,7 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
                     return false;
                 }
 
-                return true;
+                return false;
             }
         }
         private static bool GetBrightnessDDCCICapabilities(MonitorSetting.PHYSICAL_MONITOR physicalMonitor)
@@ -371,12 +371,12 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
                         // second. Only the first instance returned is set.
                         o.InvokeMethod("WmiSetBrightness", new Object[] { UInt32.MaxValue,
                                                                           (UInt32)brightness });
-                        break;
+                        return true;
                     }
                 }
             }
 
-            return true;
+            return false;
         }
 
         /// <summary>
