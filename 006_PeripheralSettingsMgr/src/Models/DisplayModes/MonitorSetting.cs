@@ -101,7 +101,8 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
             lock (_bufferLock)
             {
                 // While a write is in progress, the new setting overwrites any pending one.
-                // Otherwise it becomes the next setting to send.
+                // Otherwise it becomes the next setting to send, on a new thread: the one before
+                // has left its loop, even if it has not stopped yet.
                 if (settingSendingBuffer != null)
                 {
                     settingPendingBuffer = setting;
@@ -109,6 +110,7 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
                 else
                 {
                     settingSendingBuffer = setting;
+                    _writeThread = new Thread(SetDisplay);
                 }
             }
 
@@ -197,8 +199,8 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
                 lock (_bufferLock)
                 {
                     // Promotes the pending setting for another pass. Otherwise it clears the
-                    // sending slot, which ends the loop and lets the next SetDisplaySetting fill
-                    // that slot directly.
+                    // sending slot and ends this thread, and the next SetDisplaySetting fills
+                    // that slot and starts a new one.
                     if (settingPendingBuffer != null)
                     {
                         settingSendingBuffer = settingPendingBuffer;
@@ -207,6 +209,7 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
                     else
                     {
                         settingSendingBuffer = null;
+                        return;
                     }
                 }
             }
