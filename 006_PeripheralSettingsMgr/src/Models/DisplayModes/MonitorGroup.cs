@@ -63,7 +63,7 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
         private static extern bool GetNumberOfPhysicalMonitorsFromHMONITOR(IntPtr hMonitor,
             out uint pdwNumberOfPhysicalMonitors);
 
-        [System.Runtime.InteropServices.DllImport("user32.dll", SetLastError = true)]
+        [System.Runtime.InteropServices.DllImport("user32.dll", SetLastError = true, CharSet = CharSet.Auto)]
         private static extern bool GetMonitorInfo(IntPtr hMonitor, ref MonitorInfo monitorInfo);
 
         [DllImport("gdi32.dll", SetLastError = true)]
@@ -110,17 +110,18 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
 
         public void MonitorGroupDispose()
         {
-            Monitors.Clear();
+            Monitors?.Clear();
             SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanging;
         }
 
         /// <summary>
         /// This function will update Monitors field of this class
         /// </summary>
+        [System.Runtime.CompilerServices.MethodImpl(System.Runtime.CompilerServices.MethodImplOptions.Synchronized)]
         public List<MonitorSetting> EnumAllMonitors()
         {
-            // The list is cleared and refilled in place, so references handed out earlier see the
-            // new contents.
+            // The list is cleared and refilled in place, one enumeration at a time, so references
+            // handed out earlier see the new contents.
             Monitors = Monitors ?? new List<MonitorSetting>();
             Monitors.Clear();
             // ReSharper disable once UseObjectOrCollectionInitializer
@@ -156,6 +157,12 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
         private bool EnumMonitor(IntPtr hMonitor, IntPtr hdcMonitor, ref System.Windows.Rect lprcMonitor, IntPtr dwData)
         {
             MonitorSetting.PHYSICAL_MONITOR[] monitorArray = GetPhysicalMonitors(hMonitor);
+            // A display with no physical monitor to address is passed over, and the enumeration
+            // goes on with the next one.
+            if (monitorArray.Length == 0)
+            {
+                return true;
+            }
 
             // Only the first physical monitor behind each display handle is kept.
             var description = new string(monitorArray[0].szPhysicalMonitorDescription);
