@@ -19,8 +19,8 @@ namespace Infrastructure.Models
                 return new SolidColorBrush(Colors.Transparent);
 
             // A non-zero parameter treats the element as one fill segment, shown only while the
-            // level is above that threshold.
-            if (convertParam != 0)
+            // level is above that threshold. No integer parameter counts as zero.
+            if ((convertParam ?? 0) != 0)
             {
                 if (percentage <= convertParam)
                     return new SolidColorBrush(Colors.Transparent);
