@@ -46,13 +46,12 @@ namespace Infrastructure.Models {
 		//for special case alexa logging
 		public static void AlexaLog(string message) {
 			lock (_locker) {
-				// Changes the shared LogPath, so later Log calls write to the Alexa file until the
-				// next constructor runs.
-				LogPath = Path.Combine(ApplicationConstants.GetProfileFolderPath(), "SeltezaAlexaExtensionLog.txt");
+				// Its own file; the shared LogPath of the Log calls stays as it is.
+				string alexaLogPath = Path.Combine(ApplicationConstants.GetProfileFolderPath(), "SeltezaAlexaExtensionLog.txt");
 				string timeString = DateTime.Now.ToString();
 				string logMessage = $"[{timeString}]{message}\n";
 				try {
-					File.AppendAllLines(LogPath, new string[] { logMessage });
+					File.AppendAllLines(alexaLogPath, new string[] { logMessage });
 				} catch {
 					// Write failures are swallowed here, unlike in Log.
 					return;
