@@ -432,6 +432,12 @@ namespace NucSoftwareStudio.Models
                 var stringValues = SeltezaJsonSerializer.Deserialize<Dictionary<string, string>>(file,
                     new List<Type> { typeof(Dictionary<string, string>) }, this.JsonErrorHandler);
 
+                // An empty or unreadable file gives no strings and is passed over.
+                if (stringValues == null)
+                {
+                    continue;
+                }
+
                 var resourceDictionary = new ResourceDictionary();
 
                 foreach (var stringValue in stringValues)
