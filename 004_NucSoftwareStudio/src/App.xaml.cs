@@ -25,6 +25,9 @@ namespace NucSoftwareStudio
             {
                 MessageBox.Show("This application is already running.");
                 Application.Current.Shutdown();
+                // Shutdown only takes effect once start-up has returned, so this instance ends
+                // here, before it builds its shell and loads its modules.
+                System.Environment.Exit(0);
             }
 
             // Force this here to initialize the resource manager
