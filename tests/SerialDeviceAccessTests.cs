@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using SerialDeviceAccessLibrary;
 using Xunit;
 
@@ -27,6 +28,19 @@ namespace NucSoftwareStudio.Tests
             var commands = (List<byte[]>)translate.Invoke(null, new object[] { new LedPattern(0x43, 8, 2) });
 
             Assert.Equal(new[] { "AP8\n", "AV:2\n" }, commands.Select(c => Encoding.UTF8.GetString(c)));
+        }
+
+        [Fact]
+        public void APatternThatCannotBeWrittenEndsItsSendAndLeavesTheProcessRunning()
+        {
+            Assert.NotNull(SerialDeviceAccess.GetSerialDeviceAccessInstance);
+
+            // No port is open here, so the write thread's first write fails.
+            SerialDeviceAccess.SetLEDPattern(new List<LedPattern> { new LedPattern(0x42, 2, 3) });
+
+            var writeThread = (Thread)typeof(SerialDeviceAccess).GetField("_writeThread", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            Assert.True(writeThread.Join(5000));
+            Assert.True((bool)typeof(SerialDeviceAccess).GetField("_isSendFinished", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null));
         }
     }
 }

@@ -395,69 +395,77 @@ namespace SerialDeviceAccessLibrary
             {
                 // Errors are collected per pattern, in input order.
                 List<List<byte>> RecordError = new List<List<byte>>();
-                foreach (LedPattern ledPattern in patternListSendingBuffer)
+                try
                 {
-                    List<byte[]> outRange = new List<byte[]>();
-                    List<byte> parameterError = new List<byte>();
-
-                    // deal with pattern 9.
-                    if ((_isPattern9 == true) && (ledPattern.channel != 0x41) && (ledPattern.patternIndex != 9))
+                    foreach (LedPattern ledPattern in patternListSendingBuffer)
                     {
-                        ExitPattern9();
-                        SendCommandDelayTime();
-                    }
+                        List<byte[]> outRange = new List<byte[]>();
+                        List<byte> parameterError = new List<byte>();
 
-                    // deal with pattern 8.
-                    if (_isPattern8 == true)
-                    {
-                        if (ledPattern.patternIndex != 8)
+                        // deal with pattern 9.
+                        if ((_isPattern9 == true) && (ledPattern.channel != 0x41) && (ledPattern.patternIndex != 9))
                         {
-                            ExitPattern8();
+                            ExitPattern9();
                             SendCommandDelayTime();
                         }
-                        else
-                        {
-                            // The general check just below adds its errors to these.
-                            parameterError = CheckPatternEightParameters(ledPattern);
-                        }
-                    }
 
-                    // check parameters
-                    parameterError.AddRange(CheckPatternParameters(ledPattern));
-                    // A pattern with any parameter error sends nothing, because outRange stays
-                    // empty.
-                    if (parameterError.Count == 0)
-                    {
-                        // Check if need enter pattern 9.
-                        if (ledPattern.patternIndex == 9)
+                        // deal with pattern 8.
+                        if (_isPattern8 == true)
                         {
-                            EnterPattern9();
+                            if (ledPattern.patternIndex != 8)
+                            {
+                                ExitPattern8();
+                                SendCommandDelayTime();
+                            }
+                            else
+                            {
+                                // The general check just below adds its errors to these.
+                                parameterError = CheckPatternEightParameters(ledPattern);
+                            }
                         }
 
-                        // Translate commands.
-                        outRange = TranslateLedPatternToMsg(ledPattern);
-                    }
-
-                    // Send commands.
-                    foreach (byte[] l in outRange)
-                    {
-                        if (DeviceWrite(l) <= 0)
+                        // check parameters
+                        parameterError.AddRange(CheckPatternParameters(ledPattern));
+                        // A pattern with any parameter error sends nothing, because outRange stays
+                        // empty.
+                        if (parameterError.Count == 0)
                         {
-                            throw new Exception("[Error] write data to device.");
+                            // Check if need enter pattern 9.
+                            if (ledPattern.patternIndex == 9)
+                            {
+                                EnterPattern9();
+                            }
+
+                            // Translate commands.
+                            outRange = TranslateLedPatternToMsg(ledPattern);
                         }
-                        SendCommandDelayTime();
-                    }
-                    // An exception from DeviceWrite ends the thread without resetting
-                    // _isSendFinished, so GetCurrentPatterns then always waits for its timeout.
-                    RecordError.Add(parameterError);
 
-                    // pattern 8 只接受單一pattern
-                    if (ledPattern.patternIndex == 8)
-                    {
-                        // Any patterns after a pattern-8 entry in the same list are ignored.
-                        break;
-                    }
+                        // Send commands.
+                        foreach (byte[] l in outRange)
+                        {
+                            if (DeviceWrite(l) <= 0)
+                            {
+                                throw new Exception("[Error] write data to device.");
+                            }
+                            SendCommandDelayTime();
+                        }
+                        // An exception from DeviceWrite skips the rest of this list (see the catch
+                        // below).
+                        RecordError.Add(parameterError);
 
+                        // pattern 8 只接受單一pattern
+                        if (ledPattern.patternIndex == 8)
+                        {
+                            // Any patterns after a pattern-8 entry in the same list are ignored.
+                            break;
+                        }
+
+                    }
+                }
+                catch (Exception)
+                {
+                    // A write that fails, such as a timeout or a port that is gone, ends this pass. The
+                    // buffers are still swapped or released below, so the thread ends normally.
                 }
                 lock (_bufferLock)
                 {
