@@ -126,18 +126,23 @@ namespace SerialDeviceAccessLibrary
         // 傳入想改動的ledpattern，於APP端傳入patternList(List)進入SetLEDPattern內部做設定，如果不能設定的，內部會回傳Error加上原因
         public static void SetLEDPattern(List<LedPattern> patternList)
         {
-            // The flag is cleared before the buffers are touched, so GetCurrentPatterns waits even
-            // for a request that is only queued.
-            _isSendFinished = false;
-            // This check runs outside _bufferLock. A list handed in here while the write thread is
-            // swapping buffers may be picked up late or lost.
-            if (patternListSendingBuffer != null)
+            // The flag and the buffers are set under _bufferLock, where the write thread swaps
+            // them, so GetCurrentPatterns waits even for a request that is only queued, and a list
+            // goes either to a thread that will still swap it in or to a fresh thread.
+            lock (_bufferLock)
             {
-                patternListPendingBuffer = patternList;
-            }
-            else
-            {
-                patternListSendingBuffer = patternList;
+                _isSendFinished = false;
+                if (patternListSendingBuffer != null)
+                {
+                    patternListPendingBuffer = patternList;
+                }
+                else
+                {
+                    patternListSendingBuffer = patternList;
+                    // A thread that found no pending list has left its loop; it is let end, so
+                    // that a fresh one is made below.
+                    _writeThread?.Join();
+                }
             }
 
             if (_writeThread == null)
@@ -481,6 +486,7 @@ namespace SerialDeviceAccessLibrary
                     {
                         patternListSendingBuffer = null;
                         _isSendFinished = true;
+                        return;
                     }
                 }
             }
