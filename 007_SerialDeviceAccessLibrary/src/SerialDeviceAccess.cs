@@ -1038,15 +1038,23 @@ namespace SerialDeviceAccessLibrary
                     bytesToReadAfter = _serialPort.BytesToRead;
                 }
 
-                // stream decode
-                byte[] messageList = DeviceRead();
-                if (messageList.Length <= 1)
+                // A short, partial or malformed reply throws here and is dropped in the catch, as
+                // nothing on this serial event thread would catch it.
+                try
                 {
-                    throw new Exception("[Error] receive fail.");
+                    // stream decode
+                    byte[] messageList = DeviceRead();
+                    if (messageList.Length <= 1)
+                    {
+                        throw new Exception("[Error] receive fail.");
+                    }
+                    // 讀device當前各個氛圍燈狀態為多少
+                    LedStatus getStatus = TranslateMsgToLedPattern(messageList, 25);
+                    CurrentStatusChanged(getStatus);
                 }
-                // 讀device當前各個氛圍燈狀態為多少
-                LedStatus getStatus = TranslateMsgToLedPattern(messageList, 25);
-                CurrentStatusChanged(getStatus);
+                catch (Exception)
+                {
+                }
             }
         }
 
