@@ -82,14 +82,12 @@ namespace SerialDeviceAccessLibrary
         // 於APP端連線到device
         public static bool ConnectToDevice()
         {
-            // When a port object already exists, the device is only re-initialised and not opened
-            // again.
+            // When a port object already exists, it is kept and opened if it is not open yet, for
+            // example after an earlier open failed.
             bool result = false;
             if (IsDeviceConnected == true)
             {
-                // InitializeDevice replaces _serialPort with a new, unopened port, so this path
-                // leaves the port closed.
-                return InitializeDevice();
+                return _serialPort.IsOpen || OpenDevice();
             }
             else if (InitializeDevice() && OpenDevice() == true)
             {
