@@ -208,9 +208,9 @@ namespace SerialDeviceAccessLibrary
 
             if (IsDeviceConnected == true)
             {
-                // The reply is read immediately with no wait, so a slow device can make DeviceRead
-                // return an empty string.
+                // The device is given the command delay to answer before the reply is read.
                 DeviceWrite(ConvertStringtoUTF8ByteArray("ID?" + '\n'));
+                SendCommandDelayTime();
             }
             else
             {
