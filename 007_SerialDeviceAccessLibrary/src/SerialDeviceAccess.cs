@@ -235,6 +235,13 @@ namespace SerialDeviceAccessLibrary
                 // either way.
                 _isPattern8 = false;
                 _isPattern9 = false;
+                // The device is back at its default patterns and palettes, so the cache is seeded
+                // again as the constructor seeds it.
+                foreach (char c in _ledChannelType)
+                {
+                    _LEDStatus[Convert.ToByte(c)] = new LedPattern(Convert.ToByte(c), 0x01, 0x00, 0x05, 0x01, 0x01);
+                }
+                _paletteStatus = new List<byte> { 0x00, 0x00, 0x00, 0x00, 0x60, 0xA0, 0x00 };
             }
             return true;
         }
