@@ -575,10 +575,15 @@ namespace PerformanceTuningLibrary
             {
                 return false;
             }
-            // CurrentLevel is set before the register write, so it changes even when
-            // WritePowerLimit fails.
+            // CurrentLevel is set before the register is read and written, so it changes even
+            // when either fails.
             CurrentLevel = PowerProfileName;
-            var currentPowerLimit = ReadWriteControl.ReadPowerLimit();
+            // A register that could not be read is not written back: its other fields would be
+            // cleared.
+            if (!ReadWriteControl.ReadPowerLimit(out var currentPowerLimit))
+            {
+                return false;
+            }
             // PL1 lands in bits 3..16 after clearing bits 0..13, so bits 14..16 of the old value
             // survive and are ORed with PL1's upper bits. For example, PL1 = 0x41 gives 0x41 << 3
             // = 0x208.
@@ -618,7 +623,10 @@ namespace PerformanceTuningLibrary
             ulong PL2 = powerSetting.PL2;
             var Tau = powerSetting.Tau;
             CurrentLevel = "Custom";
-            var currentPowerLimit = ReadWriteControl.ReadPowerLimit();
+            if (!ReadWriteControl.ReadPowerLimit(out var currentPowerLimit))
+            {
+                return false;
+            }
             currentPowerLimit = currentPowerLimit & ~_pl1BitMask | (PL1 << 3);
             currentPowerLimit = currentPowerLimit & ~_pl2BitMask | (PL2 << 35);
             object temp;
@@ -658,7 +666,8 @@ namespace PerformanceTuningLibrary
             {
                 GetTurboBoostProfile();
             }
-            var rawPowerLimit = ReadWriteControl.ReadPowerLimit();
+            // The limits are decoded from what the driver gives back, also when its read failed.
+            ReadWriteControl.ReadPowerLimit(out var rawPowerLimit);
             // This is the inverse of the PL1 write: mask bits 0..13, then drop the low three bits.
             powerSetting.PL1 = (uint) (rawPowerLimit & _pl1BitMask) >> 3;
             //Bios reports PL in .125w increments, so when passing to OS for custom mode must *8
@@ -928,14 +937,12 @@ namespace PerformanceTuningLibrary
             return driverControl.SetFanSpeed(profileData);
         }
 
-        public static ulong ReadPowerLimit()
+        public static bool ReadPowerLimit(out ulong PowerLimit)
         {
             if (driverControl == null)
                 Start();
-            ulong PowerLimit = 0;
-            // The driver call's result is ignored, so a failed read returns 0.
-            driverControl.ReadPowerLimit(out PowerLimit);
-            return PowerLimit;
+            // False when the driver could not read the register.
+            return driverControl.ReadPowerLimit(out PowerLimit);
         }
 
         public static bool WritePowerLimit(ulong data)
