@@ -749,10 +749,9 @@ namespace PerformanceTuningLibrary
                                 Name = profileName, PL1 = result[PL1_OFFSET_INDEX + i],
                                 PL2 = result[PL2_OFFSET_INDEX + i], Tau = result[TAU_OFFSET_INDEX + i]
                             };
-                            // The unboxing cast throws when Tau has no table entry. The catch then
-                            // leaves _gotTurboProfile false, so the next caller re-reads and
-                            // appends the already-added profiles a second time.
-                            profile.TauHt = (int) _tauTable[(int) profile.Tau];
+                            // A Tau with no table entry takes the default register value 14 that
+                            // ApplyBiosPowerProfile writes for it, so the profile is still kept.
+                            profile.TauHt = Convert.ToInt32(_tauTable[(int) profile.Tau] ?? 14);
                             _powerProfile.Add(profile);
                             // The first name byte is tested against 128, which is the
                             // active-profile marker as the code reads it.
