@@ -227,9 +227,13 @@ namespace PerformanceTuningLibrary
         /// </summary>
         public static bool SetFanCustom(AllFanSettings FanSettings)
         {
+            // Reading the flag probes mode support first, which sets FanCount; without it no fan
+            // is known and nothing is written.
+            if (FanProfilesSupported == false)
+            {
+                return false;
+            }
             var data = new byte[90];
-            // FanCount is only set once mode support has been probed. Before that it is 0 and an
-            // all-zero profile is written.
             for (var i = 0; i < FanCount; i++)
             {
                 data[3 + i * 14] = (byte) FanSettings.fanSettings[i].primaryInputSourceConfiguration;
@@ -264,6 +268,9 @@ namespace PerformanceTuningLibrary
         {
             // Duty must be below 100; ControlFanDuty also rejects 0.
             if (duty >= MAX_FAN_DUTY)
+                return false;
+            // Reading the flag probes the fan features first, which sets FanCount.
+            if (FanEcSupported == false)
                 return false;
             if (fanNumber >= FanCount)
                 return false;
