@@ -28,20 +28,20 @@ namespace SystemMonitorLibrary.Hardware.Battery
             batteryInformation.EstimatedChargeRemaining = $"{(100 * System.Windows.Forms.SystemInformation.PowerStatus.BatteryLifePercent)}";
 
             /// If the system battery status is charging.
-            if ((System.Windows.Forms.SystemInformation.PowerStatus.BatteryChargeStatus & BatteryChargeStatus.Charging) == BatteryChargeStatus.Charging)
+            if ((System.Windows.Forms.SystemInformation.PowerStatus.BatteryChargeStatus & BatteryChargeStatus.Charging) == BatteryChargeStatus.Charging ||
+                System.Windows.Forms.SystemInformation.PowerStatus.PowerLineStatus == PowerLineStatus.Online)
             {   
-                // Only the Charging flag is checked; plugged in but not charging falls to the else
-                // branch.
+                // On AC power a full battery is not charging, and it is plugged in all the same.
                 batteryInformation.EstimatedRunTime = "Plugged in";
             }
-            else
+            else if (System.Windows.Forms.SystemInformation.PowerStatus.BatteryLifeRemaining != -1)
             {
-                // Seconds are divided by 60 with truncation; an unknown remaining time is -1,
-                // which gives "0 minutes".
+                // Seconds are divided by 60 with truncation. An unknown remaining time is -1 and
+                // leaves the run time unset.
                 batteryInformation.EstimatedRunTime = $"{System.Windows.Forms.SystemInformation.PowerStatus.BatteryLifeRemaining / 60} minutes";
             }
 
-            // Both fields are always set on this path.
+            // The charge is always set on this path, and the run time unless it is unknown.
             return batteryInformation;
         }
     }

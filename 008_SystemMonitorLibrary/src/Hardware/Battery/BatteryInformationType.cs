@@ -20,7 +20,7 @@ namespace SystemMonitorLibrary.Hardware.Battery
         /// </summary>
         public string EstimatedRunTime
         {
-            // Either "Plugged in" or whole minutes.
+            // Either "Plugged in" or whole minutes; null when the remaining time is unknown.
             get;
             set;
         }
