@@ -125,7 +125,9 @@ namespace SystemMonitorLibrary.Hardware.GPU
                 }
 
                 /// Calculate for the integrated gpu usage by adding all its load sensor value.
-                ulong iGpuLoad = gpuLoadSensors.Aggregate((a, b) => a + b);
+                // The sum starts at 0, so a machine with no 3D engine rows reads 0 % and the other
+                // fields are still returned.
+                ulong iGpuLoad = gpuLoadSensors.Aggregate(0UL, (a, b) => a + b);
 
                 /// Truncate the value to before 100 if the value is greater than 100.
                 if (iGpuLoad > 100)
