@@ -25,14 +25,14 @@ namespace SystemMonitorLibrary.Hardware.SystemInformation
                 foreach (ManagementObject managementObject in managementObjectSearcher.Get())
                 {
                     // Each row overwrites the previous one, so with several rows the last row's
-                    // values win.
-                    systemInformation.Manufacturer = managementObject["SystemManufacturer"].ToString();
-                    systemInformation.ProductName = managementObject["SystemProductName"].ToString();
-                    systemInformation.BiosVersion = managementObject["BIOSVersion"].ToString();
+                    // values win. A field the firmware leaves unset comes back null and stays null.
+                    systemInformation.Manufacturer = managementObject["SystemManufacturer"]?.ToString();
+                    systemInformation.ProductName = managementObject["SystemProductName"]?.ToString();
+                    systemInformation.BiosVersion = managementObject["BIOSVersion"]?.ToString();
                     // Joins major and minor release with a dot, for example 1 and 14 give "1.14".
-                    systemInformation.ECFirmwareVersion = $"{managementObject["ECFirmwareMajorRelease"].ToString()}.{managementObject["ECFirmwareMinorRelease"].ToString()}";
-                    systemInformation.SystemSKU = managementObject["SystemSKU"].ToString();
-                    systemInformation.SystemVersion = managementObject["SystemVersion"].ToString();
+                    systemInformation.ECFirmwareVersion = $"{managementObject["ECFirmwareMajorRelease"]?.ToString()}.{managementObject["ECFirmwareMinorRelease"]?.ToString()}";
+                    systemInformation.SystemSKU = managementObject["SystemSKU"]?.ToString();
+                    systemInformation.SystemVersion = managementObject["SystemVersion"]?.ToString();
                 }
             }
 
