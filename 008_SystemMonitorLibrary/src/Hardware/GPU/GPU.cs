@@ -152,8 +152,9 @@ namespace SystemMonitorLibrary.Hardware.GPU
                 {
                     if (sensor.SensorType == SensorType.Temperature && sensor.Name == CPU_PACKAGE)
                     {
-                        // The last matching package sensor wins.
-                        gpuInformation.Temperature = $"{Math.Round((double)sensor.Value, 2)} Celsius";
+                        // The last matching package sensor wins; one with no value leaves the
+                        // temperature null.
+                        gpuInformation.Temperature = sensor.Value is float temperature ? $"{Math.Round(temperature, 2)} Celsius" : null;
                     }
                 }
             }

@@ -78,8 +78,8 @@ namespace SystemMonitorLibrary.Hardware.Processor
                     /// Set the current usage if the sensor type is a load and sensor name is a cpu total.
                     if (sensor.SensorType == SensorType.Load && sensor.Name == CPU_TOTAL)
                     {
-                        // Casting a null Value to double throws InvalidOperationException.
-                        processorInformation.CurrentUsage = $"{Math.Round((double)sensor.Value, 2)} %";
+                        // A sensor with no value leaves the usage null.
+                        processorInformation.CurrentUsage = sensor.Value is float usage ? $"{Math.Round(usage, 2)} %" : null;
                     }
                     /// Add to the respective lists if the sensor type is either a clock or temperature and the sensor name contains cpu core.
                     else if (sensor.SensorType == SensorType.Clock && sensor.Name.Contains(CPU_CORE))
@@ -96,12 +96,12 @@ namespace SystemMonitorLibrary.Hardware.Processor
                 }
 
                 /// Calculate for the processor information using the collections generated.
-                processorInformation.CurrentClockSpeed = $"{Math.Round((double)currentClockSpeedSensors.Average(), 2)} MHz";
+                processorInformation.CurrentClockSpeed = currentClockSpeedSensors.Average() is float clockSpeed ? $"{Math.Round(clockSpeed, 2)} MHz" : null;
                 // Average skips null entries but returns null when all are null or the list is
-                // empty, and the double cast then throws.
-                processorInformation.MaxClockSpeed = $"{Math.Round((double)maxClockSpeedSensors.Average(), 2)} MHz";
+                // empty, and the field is then left null.
+                processorInformation.MaxClockSpeed = maxClockSpeedSensors.Average() is float maxClockSpeed ? $"{Math.Round(maxClockSpeed, 2)} MHz" : null;
                 // Core readings of 60 and 70 give "65 Celsius".
-                processorInformation.CurrentTemperature = $"{Math.Round((double)TemperatureSensors.Average(), 2)} Celsius";
+                processorInformation.CurrentTemperature = TemperatureSensors.Average() is float temperature ? $"{Math.Round(temperature, 2)} Celsius" : null;
             }
 
             // Fields are still null if no CPU hardware matched.
