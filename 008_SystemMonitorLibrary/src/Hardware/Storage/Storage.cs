@@ -127,6 +127,16 @@ namespace SystemMonitorLibrary.Hardware.Storage
                 }
             }
 
+            // Each drive name, such as "C:", with the number of the disk its partition is on.
+            Dictionary<string, string> driveDiskNumbers = new Dictionary<string, string>();
+            using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher(PHYSICAL_DISK_QUERY_SCOPE, "SELECT DiskNumber, DriveLetter FROM MSFT_Partition"))
+            {
+                foreach (ManagementObject managementObject in managementObjectSearcher.Get())
+                {
+                    driveDiskNumbers[$"{managementObject["DriveLetter"]}:"] = managementObject["DiskNumber"].ToString();
+                }
+            }
+
             /// Initialize the ManagementObjectSearcher object.
             using (ManagementObjectSearcher managementObjectSearcher = new ManagementObjectSearcher(PHYSICAL_DISK_QUERY_SCOPE, PHYSICAL_DISK_QUERY))
             {
@@ -136,9 +146,8 @@ namespace SystemMonitorLibrary.Hardware.Storage
                     /// If the management object bus type key is not equal to USB.
                     if (!managementObject[PHYSICAL_DISK_KEY_BUS_TYPE].ToString().Equals(((ushort)StorageInterfaceEnums.BusType.USB).ToString()))
                     {
-                        // Every non-USB physical disk writes its interface type onto every logical
-                        // disk, with no matching between them, so the last qualifying physical
-                        // disk decides the value for all entries.
+                        // A non-USB physical disk writes its interface type onto the logical disks
+                        // whose partition is on it, matched by its device ID, the disk number.
                         foreach (StorageInformationType storageInformation in storage)
                         {
                             // Enum.GetName returns null for a value with no named member, for
@@ -148,7 +157,8 @@ namespace SystemMonitorLibrary.Hardware.Storage
                             string busType = Enum.GetName(typeof(StorageInterfaceEnums.BusType), managementObject[PHYSICAL_DISK_KEY_BUS_TYPE]);
 
                             /// Set the interface type of this storage device.
-                            if (!string.IsNullOrEmpty(mediaType) && !string.IsNullOrEmpty(busType))
+                            if (!string.IsNullOrEmpty(mediaType) && !string.IsNullOrEmpty(busType) &&
+                                driveDiskNumbers.TryGetValue(storageInformation.LogicalDiskName, out string diskNumber) && diskNumber == managementObject["DeviceId"]?.ToString())
                             {
                                 // Produces text such as "SSD-NVMe"; when either name is missing
                                 // the previous value is kept.
