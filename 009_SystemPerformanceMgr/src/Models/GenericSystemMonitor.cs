@@ -20,6 +20,7 @@ namespace SystemPerformanceMgr.Models {
         private readonly IEventAggregator _events;
         private readonly ISystemMonitorLibraryClient _client;
         private System.Windows.Forms.Timer _monitorTimer;
+        private Task _fetchTask;
 
         private readonly SystemMonitorData _system;
         private readonly SystemMonitorData _battery;
@@ -64,8 +65,8 @@ namespace SystemPerformanceMgr.Models {
 
             // The first fetch runs on a worker thread without being awaited, so the constructor
             // returns before any entry is filled and the timer may start before this fetch
-            // finishes.
-            Task.Run(async () => await GetDataAsync());
+            // finishes; a tick that comes before it finishes is skipped.
+            _fetchTask = Task.Run(async () => await GetDataAsync());
 
             // A Windows Forms timer raises Tick on the thread that created it, so this object must
             // be built on a thread with a message loop or Tick never fires.
@@ -76,8 +77,8 @@ namespace SystemPerformanceMgr.Models {
         /// Initializes and sets the monitoring timer
         /// </summary>
         private void SetTimer() {
-            // Interval is in milliseconds, so the data refreshes every 5 seconds. A slow fetch is
-            // not awaited by Tick, so two fetches can overlap.
+            // Interval is in milliseconds, so the data refreshes every 5 seconds. A tick that comes
+            // while the previous fetch still runs is skipped, so two fetches never overlap.
             _monitorTimer = new System.Windows.Forms.Timer() {
                 Interval = 5000
             };
@@ -90,7 +91,10 @@ namespace SystemPerformanceMgr.Models {
             // The fetch runs off the UI thread, so collections bound to the interface are replaced
             // from a worker thread. The change event and fan data are published only after every
             // awaited task has completed.
-            Task.Run(async () => {
+            if (!_fetchTask.IsCompleted) {
+                return;
+            }
+            _fetchTask = Task.Run(async () => {
                 await GetDataAsync();
                 _events.GetEvent<SystemPerformanceMgr.Models.Events.SystemMonitorDataChangeEvent>().Publish();
                 // Fan speeds are read on each tick, separately from the monitor client, and are
