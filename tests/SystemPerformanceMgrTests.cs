@@ -37,5 +37,17 @@ namespace NucSoftwareStudio.Tests
             Assert.Equal(4, parsed.Index);
             Assert.Null(PerformanceMode.FromString("P3G4F3", 4));
         }
+
+        [Fact]
+        public void AModeUpdatedToOtherCpuAndDgpuModesRaisesItsNewCodes()
+        {
+            var mode = new PerformanceMode(0, "", CpuMode.Balanced, dGpuMode.Balanced, FanMode.Balanced);
+            string raised = null;
+            mode.PropertyChanged += (sender, e) => { if (e.PropertyName == "Description") raised = mode.Description; };
+
+            Assert.True(mode.UpdateValues(new PerformanceMode(0, "", CpuMode.BatterySaver, dGpuMode.BatterySaver, FanMode.Quiet)));
+
+            Assert.Equal("P3G3F3", raised);
+        }
     }
 }

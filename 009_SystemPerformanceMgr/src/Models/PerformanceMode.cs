@@ -124,6 +124,8 @@ namespace SystemPerformanceMgr.Models
             if (UpdateFan(newValues.Fan, newValues.Cpu, newValues.dGpu)) {
                 Cpu = newValues.Cpu;
                 dGpu = newValues.dGpu;
+                // The fan raised it before CPU and dGPU changed, so it is raised again with them.
+                RaisePropertyChanged("Description");
                 return true;
             }
             return false;
