@@ -231,7 +231,10 @@ namespace SystemPerformanceMgr.Models
 
         private void SaveCurrentSettings()
         {
-            var currentSettings = new Tuple<PowerProfile, string>(CurrentPowerMode, CurrentFanMode);
+            // A feature that is not supported here was never read, so its saved value is kept.
+            var savedSettings = GetSavedSettings();
+            var currentSettings = new Tuple<PowerProfile, string>(PowerModesSupported || savedSettings == null ? CurrentPowerMode : savedSettings.Item1,
+                                                                  FanModesSupported || savedSettings == null ? CurrentFanMode : savedSettings.Item2);
             var pluginPath = PROFILES_PATH;
 
             SeltezaJsonSerializer.Serialize(currentSettings, pluginPath);
