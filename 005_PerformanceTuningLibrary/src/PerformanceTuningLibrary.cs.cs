@@ -227,9 +227,13 @@ namespace PerformanceTuningLibrary
         /// </summary>
         public static bool SetFanCustom(AllFanSettings FanSettings)
         {
+            // Reading the flag probes mode support first, which sets FanCount; without it no fan
+            // is known and nothing is written.
+            if (FanProfilesSupported == false)
+            {
+                return false;
+            }
             var data = new byte[90];
-            // FanCount is only set once mode support has been probed. Before that it is 0 and an
-            // all-zero profile is written.
             for (var i = 0; i < FanCount; i++)
             {
                 data[3 + i * 14] = (byte) FanSettings.fanSettings[i].primaryInputSourceConfiguration;
@@ -264,6 +268,9 @@ namespace PerformanceTuningLibrary
         {
             // Duty must be below 100; ControlFanDuty also rejects 0.
             if (duty >= MAX_FAN_DUTY)
+                return false;
+            // Reading the flag probes the fan features first, which sets FanCount.
+            if (FanEcSupported == false)
                 return false;
             if (fanNumber >= FanCount)
                 return false;
@@ -575,10 +582,15 @@ namespace PerformanceTuningLibrary
             {
                 return false;
             }
-            // CurrentLevel is set before the register write, so it changes even when
-            // WritePowerLimit fails.
+            // CurrentLevel is set before the register is read and written, so it changes even
+            // when either fails.
             CurrentLevel = PowerProfileName;
-            var currentPowerLimit = ReadWriteControl.ReadPowerLimit();
+            // A register that could not be read is not written back: its other fields would be
+            // cleared.
+            if (!ReadWriteControl.ReadPowerLimit(out var currentPowerLimit))
+            {
+                return false;
+            }
             // PL1 lands in bits 3..16 after clearing bits 0..13, so bits 14..16 of the old value
             // survive and are ORed with PL1's upper bits. For example, PL1 = 0x41 gives 0x41 << 3
             // = 0x208.
@@ -618,7 +630,10 @@ namespace PerformanceTuningLibrary
             ulong PL2 = powerSetting.PL2;
             var Tau = powerSetting.Tau;
             CurrentLevel = "Custom";
-            var currentPowerLimit = ReadWriteControl.ReadPowerLimit();
+            if (!ReadWriteControl.ReadPowerLimit(out var currentPowerLimit))
+            {
+                return false;
+            }
             currentPowerLimit = currentPowerLimit & ~_pl1BitMask | (PL1 << 3);
             currentPowerLimit = currentPowerLimit & ~_pl2BitMask | (PL2 << 35);
             object temp;
@@ -658,7 +673,8 @@ namespace PerformanceTuningLibrary
             {
                 GetTurboBoostProfile();
             }
-            var rawPowerLimit = ReadWriteControl.ReadPowerLimit();
+            // The limits are decoded from what the driver gives back, also when its read failed.
+            ReadWriteControl.ReadPowerLimit(out var rawPowerLimit);
             // This is the inverse of the PL1 write: mask bits 0..13, then drop the low three bits.
             powerSetting.PL1 = (uint) (rawPowerLimit & _pl1BitMask) >> 3;
             //Bios reports PL in .125w increments, so when passing to OS for custom mode must *8
@@ -740,10 +756,9 @@ namespace PerformanceTuningLibrary
                                 Name = profileName, PL1 = result[PL1_OFFSET_INDEX + i],
                                 PL2 = result[PL2_OFFSET_INDEX + i], Tau = result[TAU_OFFSET_INDEX + i]
                             };
-                            // The unboxing cast throws when Tau has no table entry. The catch then
-                            // leaves _gotTurboProfile false, so the next caller re-reads and
-                            // appends the already-added profiles a second time.
-                            profile.TauHt = (int) _tauTable[(int) profile.Tau];
+                            // A Tau with no table entry takes the default register value 14 that
+                            // ApplyBiosPowerProfile writes for it, so the profile is still kept.
+                            profile.TauHt = Convert.ToInt32(_tauTable[(int) profile.Tau] ?? 14);
                             _powerProfile.Add(profile);
                             // The first name byte is tested against 128, which is the
                             // active-profile marker as the code reads it.
@@ -928,14 +943,12 @@ namespace PerformanceTuningLibrary
             return driverControl.SetFanSpeed(profileData);
         }
 
-        public static ulong ReadPowerLimit()
+        public static bool ReadPowerLimit(out ulong PowerLimit)
         {
             if (driverControl == null)
                 Start();
-            ulong PowerLimit = 0;
-            // The driver call's result is ignored, so a failed read returns 0.
-            driverControl.ReadPowerLimit(out PowerLimit);
-            return PowerLimit;
+            // False when the driver could not read the register.
+            return driverControl.ReadPowerLimit(out PowerLimit);
         }
 
         public static bool WritePowerLimit(ulong data)

@@ -82,14 +82,12 @@ namespace SerialDeviceAccessLibrary
         // 於APP端連線到device
         public static bool ConnectToDevice()
         {
-            // When a port object already exists, the device is only re-initialised and not opened
-            // again.
+            // When a port object already exists, it is kept and opened if it is not open yet, for
+            // example after an earlier open failed.
             bool result = false;
             if (IsDeviceConnected == true)
             {
-                // InitializeDevice replaces _serialPort with a new, unopened port, so this path
-                // leaves the port closed.
-                return InitializeDevice();
+                return _serialPort.IsOpen || OpenDevice();
             }
             else if (InitializeDevice() && OpenDevice() == true)
             {
@@ -126,18 +124,23 @@ namespace SerialDeviceAccessLibrary
         // 傳入想改動的ledpattern，於APP端傳入patternList(List)進入SetLEDPattern內部做設定，如果不能設定的，內部會回傳Error加上原因
         public static void SetLEDPattern(List<LedPattern> patternList)
         {
-            // The flag is cleared before the buffers are touched, so GetCurrentPatterns waits even
-            // for a request that is only queued.
-            _isSendFinished = false;
-            // This check runs outside _bufferLock. A list handed in here while the write thread is
-            // swapping buffers may be picked up late or lost.
-            if (patternListSendingBuffer != null)
+            // The flag and the buffers are set under _bufferLock, where the write thread swaps
+            // them, so GetCurrentPatterns waits even for a request that is only queued, and a list
+            // goes either to a thread that will still swap it in or to a fresh thread.
+            lock (_bufferLock)
             {
-                patternListPendingBuffer = patternList;
-            }
-            else
-            {
-                patternListSendingBuffer = patternList;
+                _isSendFinished = false;
+                if (patternListSendingBuffer != null)
+                {
+                    patternListPendingBuffer = patternList;
+                }
+                else
+                {
+                    patternListSendingBuffer = patternList;
+                    // A thread that found no pending list has left its loop; it is let end, so
+                    // that a fresh one is made below.
+                    _writeThread?.Join();
+                }
             }
 
             if (_writeThread == null)
@@ -205,9 +208,9 @@ namespace SerialDeviceAccessLibrary
 
             if (IsDeviceConnected == true)
             {
-                // The reply is read immediately with no wait, so a slow device can make DeviceRead
-                // return an empty string.
+                // The device is given the command delay to answer before the reply is read.
                 DeviceWrite(ConvertStringtoUTF8ByteArray("ID?" + '\n'));
+                SendCommandDelayTime();
             }
             else
             {
@@ -232,6 +235,13 @@ namespace SerialDeviceAccessLibrary
                 // either way.
                 _isPattern8 = false;
                 _isPattern9 = false;
+                // The device is back at its default patterns and palettes, so the cache is seeded
+                // again as the constructor seeds it.
+                foreach (char c in _ledChannelType)
+                {
+                    _LEDStatus[Convert.ToByte(c)] = new LedPattern(Convert.ToByte(c), 0x01, 0x00, 0x05, 0x01, 0x01);
+                }
+                _paletteStatus = new List<byte> { 0x00, 0x00, 0x00, 0x00, 0x60, 0xA0, 0x00 };
             }
             return true;
         }
@@ -395,69 +405,77 @@ namespace SerialDeviceAccessLibrary
             {
                 // Errors are collected per pattern, in input order.
                 List<List<byte>> RecordError = new List<List<byte>>();
-                foreach (LedPattern ledPattern in patternListSendingBuffer)
+                try
                 {
-                    List<byte[]> outRange = new List<byte[]>();
-                    List<byte> parameterError = new List<byte>();
-
-                    // deal with pattern 9.
-                    if ((_isPattern9 == true) && (ledPattern.channel != 0x41) && (ledPattern.patternIndex != 9))
+                    foreach (LedPattern ledPattern in patternListSendingBuffer)
                     {
-                        ExitPattern9();
-                        SendCommandDelayTime();
-                    }
+                        List<byte[]> outRange = new List<byte[]>();
+                        List<byte> parameterError = new List<byte>();
 
-                    // deal with pattern 8.
-                    if (_isPattern8 == true)
-                    {
-                        if (ledPattern.patternIndex != 8)
+                        // deal with pattern 9.
+                        if ((_isPattern9 == true) && (ledPattern.channel != 0x41) && (ledPattern.patternIndex != 9))
                         {
-                            ExitPattern8();
+                            ExitPattern9();
                             SendCommandDelayTime();
                         }
-                        else
-                        {
-                            // The general check just below adds its errors to these.
-                            parameterError = CheckPatternEightParameters(ledPattern);
-                        }
-                    }
 
-                    // check parameters
-                    parameterError.AddRange(CheckPatternParameters(ledPattern));
-                    // A pattern with any parameter error sends nothing, because outRange stays
-                    // empty.
-                    if (parameterError.Count == 0)
-                    {
-                        // Check if need enter pattern 9.
-                        if (ledPattern.patternIndex == 9)
+                        // deal with pattern 8.
+                        if (_isPattern8 == true)
                         {
-                            EnterPattern9();
+                            if (ledPattern.patternIndex != 8)
+                            {
+                                ExitPattern8();
+                                SendCommandDelayTime();
+                            }
+                            else
+                            {
+                                // The general check just below adds its errors to these.
+                                parameterError = CheckPatternEightParameters(ledPattern);
+                            }
                         }
 
-                        // Translate commands.
-                        outRange = TranslateLedPatternToMsg(ledPattern);
-                    }
-
-                    // Send commands.
-                    foreach (byte[] l in outRange)
-                    {
-                        if (DeviceWrite(l) <= 0)
+                        // check parameters
+                        parameterError.AddRange(CheckPatternParameters(ledPattern));
+                        // A pattern with any parameter error sends nothing, because outRange stays
+                        // empty.
+                        if (parameterError.Count == 0)
                         {
-                            throw new Exception("[Error] write data to device.");
+                            // Check if need enter pattern 9.
+                            if (ledPattern.patternIndex == 9)
+                            {
+                                EnterPattern9();
+                            }
+
+                            // Translate commands.
+                            outRange = TranslateLedPatternToMsg(ledPattern);
                         }
-                        SendCommandDelayTime();
-                    }
-                    // An exception from DeviceWrite ends the thread without resetting
-                    // _isSendFinished, so GetCurrentPatterns then always waits for its timeout.
-                    RecordError.Add(parameterError);
 
-                    // pattern 8 只接受單一pattern
-                    if (ledPattern.patternIndex == 8)
-                    {
-                        // Any patterns after a pattern-8 entry in the same list are ignored.
-                        break;
-                    }
+                        // Send commands.
+                        foreach (byte[] l in outRange)
+                        {
+                            if (DeviceWrite(l) <= 0)
+                            {
+                                throw new Exception("[Error] write data to device.");
+                            }
+                            SendCommandDelayTime();
+                        }
+                        // An exception from DeviceWrite skips the rest of this list (see the catch
+                        // below).
+                        RecordError.Add(parameterError);
 
+                        // pattern 8 只接受單一pattern
+                        if (ledPattern.patternIndex == 8)
+                        {
+                            // Any patterns after a pattern-8 entry in the same list are ignored.
+                            break;
+                        }
+
+                    }
+                }
+                catch (Exception)
+                {
+                    // A write that fails, such as a timeout or a port that is gone, ends this pass. The
+                    // buffers are still swapped or released below, so the thread ends normally.
                 }
                 lock (_bufferLock)
                 {
@@ -473,6 +491,7 @@ namespace SerialDeviceAccessLibrary
                     {
                         patternListSendingBuffer = null;
                         _isSendFinished = true;
+                        return;
                     }
                 }
             }
@@ -1024,15 +1043,23 @@ namespace SerialDeviceAccessLibrary
                     bytesToReadAfter = _serialPort.BytesToRead;
                 }
 
-                // stream decode
-                byte[] messageList = DeviceRead();
-                if (messageList.Length <= 1)
+                // A short, partial or malformed reply throws here and is dropped in the catch, as
+                // nothing on this serial event thread would catch it.
+                try
                 {
-                    throw new Exception("[Error] receive fail.");
+                    // stream decode
+                    byte[] messageList = DeviceRead();
+                    if (messageList.Length <= 1)
+                    {
+                        throw new Exception("[Error] receive fail.");
+                    }
+                    // 讀device當前各個氛圍燈狀態為多少
+                    LedStatus getStatus = TranslateMsgToLedPattern(messageList, 25);
+                    CurrentStatusChanged(getStatus);
                 }
-                // 讀device當前各個氛圍燈狀態為多少
-                LedStatus getStatus = TranslateMsgToLedPattern(messageList, 25);
-                CurrentStatusChanged(getStatus);
+                catch (Exception)
+                {
+                }
             }
         }
 
