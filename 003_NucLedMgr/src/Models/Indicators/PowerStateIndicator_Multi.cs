@@ -3,6 +3,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using System.Windows.Media;
 using System.ComponentModel;
@@ -208,6 +209,23 @@ namespace NucLedMgr.Models.Indicators
 			// InitializeColor runs after the setter, so the indicator-level ColorSetting is
 			// replaced with S0's saved colour.
 			InitializeColor(Color.FromRgb(s0LedR.Value, s0LedG.Value, s0LedB.Value));
+		}
+
+		/// <summary>
+		/// Json.NET sets the four saved states after the constructor, so their items get the
+		/// handlers here. Each is removed first, so an item kept from the constructor has one.
+		/// </summary>
+		[OnDeserialized]
+		private void OnDeserialized(StreamingContext context)
+		{
+			foreach (var state in new[] { S0, S3, ReadyMode, S5 })
+			{
+				foreach (var item in new[] { state.Brightness, state.Behavior, state.Frequency })
+				{
+					item.PropertyChanged -= UpdateControlItem;
+					item.PropertyChanged += UpdateControlItem;
+				}
+			}
 		}
 
 		private void InitializeColor(Color color)

@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
+using System.Runtime.Serialization;
 using System.Windows.Media;
 
 namespace NucLedMgr.Models.Indicators
@@ -91,6 +92,20 @@ namespace NucLedMgr.Models.Indicators
 			S0.Behavior.PropertyChanged += UpdateControlItem;
 			S3.Brightness.PropertyChanged += UpdateControlItem;
 			S3.Behavior.PropertyChanged += UpdateControlItem;
+		}
+
+		/// <summary>
+		/// Json.NET sets the saved S0 and S3 after the constructor, so their items get the
+		/// handlers here. Each is removed first, so an item kept from the constructor has one.
+		/// </summary>
+		[OnDeserialized]
+		private void OnDeserialized(StreamingContext context)
+		{
+			foreach (var item in new[] { S0.Brightness, S0.Behavior, S3.Brightness, S3.Behavior })
+			{
+				item.PropertyChanged -= UpdateControlItem;
+				item.PropertyChanged += UpdateControlItem;
+			}
 		}
 
 		public void SetControlItems(List<ControlItem> controlItems)
