@@ -191,9 +191,9 @@ namespace FeatureMgr.Models
                 // Only the first instance is invoked; its result is returned at once.
                 foreach (ManagementObject managementObject in managementClass.GetInstances())
                 {
-                    ManagementBaseObject addNotificationExecResults = managementObject.InvokeMethod(CommandName, managementBaseObject, null);
+                    ManagementBaseObject results = managementObject.InvokeMethod(CommandName, managementBaseObject, null);
 
-                    return ParseResults(addNotificationExecResults);
+                    return ParseResults(results);
                 }
 
             }
@@ -221,14 +221,14 @@ namespace FeatureMgr.Models
                 if (propertyData.Name.Equals("Data"))
                 {
 
-                    ManagementBaseObject ExecMethod_ = (ManagementBaseObject)propertyData.Value;
-                    foreach (PropertyData prop1 in ExecMethod_.Properties)
+                    ManagementBaseObject data = (ManagementBaseObject)propertyData.Value;
+                    foreach (PropertyData innerProperty in data.Properties)
                     {
-                        if (prop1.Name.Equals("Bytes"))
+                        if (innerProperty.Name.Equals("Bytes"))
                         {
-                            if (prop1.Value.GetType() == typeof(Byte[]))
+                            if (innerProperty.Value.GetType() == typeof(Byte[]))
                             {
-                                return (byte[])prop1.Value;
+                                return (byte[])innerProperty.Value;
                             }
                             else
                             {
