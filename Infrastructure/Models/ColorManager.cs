@@ -186,13 +186,13 @@ namespace Infrastructure.Models
         {
             // The hue scale is 0 to 255 over the full circle, for example 64 gives 90.35 degrees,
             // which falls in sector 1.
-            var h = ((double)FastLedHue / 255d) * 360d;
+            var h = (FastLedHue / 255d) * 360d;
             var s = 1d;
             var v = 1d;
             // The modulo maps 255, which is exactly 360 degrees, back to sector 0, so it becomes
             // red.
             var Hi = System.Convert.ToInt32(System.Math.Floor(h / 60)) % 6;
-            var f = (h / 60) - System.Math.Floor((double)h / 60);
+            var f = (h / 60) - System.Math.Floor(h / 60);
             var value = v * 255;
             var p = System.Convert.ToInt32(value);
             // With saturation 1, q is always 0 and p is always 255; t rises and r falls with the
