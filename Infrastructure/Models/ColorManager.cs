@@ -172,7 +172,7 @@ namespace Infrastructure.Models
         /// </summary>
         protected override void UpdateColor(Color? newColor)
         {
-            if (!!!newColor.HasValue) return;
+            if (!newColor.HasValue) return;
             _selectedColorValue = FastLedHueFromColor(newColor.Value);
             _selectedColor = ColorFromFastLedHsv(_selectedColorValue);
             _colorMgr.CurrentColor = _selectedColor;                    
