@@ -67,7 +67,7 @@ namespace SystemMonitorLibrary.Hardware.Storage
         /// <summary>
         /// Represents the physical disk media type key.
         /// </summary>
-        private const string PHYSICAL_DISK_KEY_MEADIA_TYPE = "MediaType";
+        private const string PHYSICAL_DISK_KEY_MEDIA_TYPE = "MediaType";
 
         /// <summary>
         /// Represents the bytes to gibibytes conversion constant.
@@ -152,7 +152,7 @@ namespace SystemMonitorLibrary.Hardware.Storage
                         {
                             // Enum.GetName returns null for a value with no named member, for
                             // example media type 0 or 2.
-                            string mediaType = Enum.GetName(typeof(StorageInterfaceEnums.MediaType), managementObject[PHYSICAL_DISK_KEY_MEADIA_TYPE]);
+                            string mediaType = Enum.GetName(typeof(StorageInterfaceEnums.MediaType), managementObject[PHYSICAL_DISK_KEY_MEDIA_TYPE]);
                             // The bus type comparison above uses the numeric text, so 7 is "USB".
                             string busType = Enum.GetName(typeof(StorageInterfaceEnums.BusType), managementObject[PHYSICAL_DISK_KEY_BUS_TYPE]);
 
