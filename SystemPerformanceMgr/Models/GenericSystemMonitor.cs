@@ -390,13 +390,13 @@ namespace SystemPerformanceMgr.Models {
             for (int i = 0; i < storageInformationList.Count; i++) {
                 switch (i) {
                     case 0:
-                        PopulatedStorageEntry(storageInformationList[i], _storage0);
+                        PopulateStorageEntry(storageInformationList[i], _storage0);
                         break;
                     case 1:
-                        PopulatedStorageEntry(storageInformationList[i], _storage1);
+                        PopulateStorageEntry(storageInformationList[i], _storage1);
                         break;
                     case 2:
-                        PopulatedStorageEntry(storageInformationList[i], _storage2);
+                        PopulateStorageEntry(storageInformationList[i], _storage2);
                         break;
                 }
             }
@@ -406,7 +406,7 @@ namespace SystemPerformanceMgr.Models {
         /// Unlike the other fill methods, this one does not check storageInformation for null. A
         /// null list element throws here.
         /// </summary>
-        private void PopulatedStorageEntry(SystemMonitorLibrary.Hardware.Storage.StorageInformationType storageInformation, SystemMonitorData storageData) {
+        private void PopulateStorageEntry(SystemMonitorLibrary.Hardware.Storage.StorageInformationType storageInformation, SystemMonitorData storageData) {
             storageData.Data = new ObservableCollection<OrderedKeyValuePair>();
             if (!string.IsNullOrEmpty(storageInformation.Name)) {
                 storageData.Data.Add(new OrderedKeyValuePair(0, ResourceDictionaryConverter.GetString("Name"), storageInformation.Name));
