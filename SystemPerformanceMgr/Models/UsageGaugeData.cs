@@ -88,7 +88,7 @@ namespace SystemPerformanceMgr.Models
             _radius = DEFAULT_CONTROL_RADIUS;
 
             // Set UsageArc default thickness
-            _usageThickness = 8 + USAGE_THICKNESS_INCR;
+            _usageThickness = BASE_THICKNESS + USAGE_THICKNESS_INCR;
 
             // Set BaseArcBorder default thickness
             _baseThickness = BASE_THICKNESS;
