@@ -175,7 +175,7 @@ namespace SystemPerformanceMgr.Models
             // Only a profile named exactly "Custom" sends its raw limits; any other name is
             // applied as a BIOS profile by name.
             if (NewMode.Name == "Custom") {
-                return PowerLevelControl.SetCustomPowerSetting(new PowerSetting{PL1 = (uint)NewMode.PL1, PL2 = (uint)NewMode.PL2, Tau = NewMode.Tau});
+                return PowerLevelControl.SetCustomPowerSetting(new PowerSetting{PL1 = NewMode.PL1, PL2 = NewMode.PL2, Tau = NewMode.Tau});
             }
             else {
                 return PowerLevelControl.ApplyBiosPowerProfile(NewMode.Name);
