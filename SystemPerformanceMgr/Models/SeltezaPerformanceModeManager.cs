@@ -235,9 +235,8 @@ namespace SystemPerformanceMgr.Models
             var savedSettings = GetSavedSettings();
             var currentSettings = new Tuple<PowerProfile, string>(PowerModesSupported || savedSettings == null ? CurrentPowerMode : savedSettings.Item1,
                                                                   FanModesSupported || savedSettings == null ? CurrentFanMode : savedSettings.Item2);
-            var pluginPath = PROFILES_PATH;
 
-            SeltezaJsonSerializer.Serialize(currentSettings, pluginPath);
+            SeltezaJsonSerializer.Serialize(currentSettings, PROFILES_PATH);
 
         }
 
