@@ -25,7 +25,7 @@ namespace UpdateMgr
             _containerProvider = containerProvider;
             _events = containerProvider.Resolve<IEventAggregator>();
             _regionMgr = containerProvider.Resolve<IRegionManager>();
-            // LoadRegions is in UpdateMgrModuleRegions.cs; the subscription is made before the settings
+            // LoadRegions is in UpdateMgrModule.Regions.cs; the subscription is made before the settings
             // type is published, so a feature event raised in response is not missed.
             _events.GetEvent<FeaturesEvent>().Subscribe(LoadRegions);
             // Announces UpdateSettings as this module's settings type so other parts can handle it
