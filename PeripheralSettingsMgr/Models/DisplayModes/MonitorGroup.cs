@@ -70,7 +70,7 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
         public static extern IntPtr CreateDC(string lpszDriver, string lpszDevice, string lpszOutput, IntPtr lpInitData);
 
         [DllImport("gdi32.dll", SetLastError = false)]
-        public static extern bool DelectDC([In] IntPtr hDC);
+        public static extern bool DeleteDC([In] IntPtr hDC);
 
         [System.Runtime.InteropServices.DllImport("user32.dll")]
         private static extern IntPtr GetDC(IntPtr hWnd);
