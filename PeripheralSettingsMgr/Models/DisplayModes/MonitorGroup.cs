@@ -105,13 +105,13 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
             
             // The subscription is to a static event, so it keeps this instance reachable until
             // MonitorGroupDispose removes it.
-            SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged += OnDisplaySettingsChanged;
         }
 
         public void MonitorGroupDispose()
         {
             Monitors?.Clear();
-            SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanging;
+            SystemEvents.DisplaySettingsChanged -= OnDisplaySettingsChanged;
         }
 
         /// <summary>
@@ -133,7 +133,7 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
             return Monitors;
         }
 
-        private void OnDisplaySettingsChanging(object sender, EventArgs e)
+        private void OnDisplaySettingsChanged(object sender, EventArgs e)
         {
             EnumAllMonitors();
             DisplayStatusChanged?.Invoke();
