@@ -509,13 +509,13 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
                 // weights saturate instead of wrapping. Weight 256 gives 65280 at i = 255. Weight
                 // 300 would give 76500 and is clamped to 65535. A negative weight gives an
                 // all-zero channel.
-                double colorValue = (i * red);
-                double colorValue2 = (i * green);
-                double colorValue3 = (i * blue);
+                double redValue = (i * red);
+                double greenValue = (i * green);
+                double blueValue = (i * blue);
 
-                ramp.Red[iarrayOffset] = (ushort)Math.Min(65535, Math.Max(0, colorValue));
-                ramp.Green[iarrayOffset] = (ushort)Math.Min(65535, Math.Max(0, colorValue2));
-                ramp.Blue[iarrayOffset] = (ushort)Math.Min(65535, Math.Max(0, colorValue3));
+                ramp.Red[iarrayOffset] = (ushort)Math.Min(65535, Math.Max(0, redValue));
+                ramp.Green[iarrayOffset] = (ushort)Math.Min(65535, Math.Max(0, greenValue));
+                ramp.Blue[iarrayOffset] = (ushort)Math.Min(65535, Math.Max(0, blueValue));
 
                 ++iarrayOffset;
             }
