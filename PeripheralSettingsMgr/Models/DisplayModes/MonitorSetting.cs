@@ -137,8 +137,8 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
             {
                 // Brightness and contrast outside 0..100 are skipped silently. Each setting is
                 // applied independently, and a failure is logged without stopping the others.
-                if (Capabilities.BrightnessSupported && settingSendingBuffer.Brightness <= 100 &&
-                    settingSendingBuffer.Brightness >= 0)
+                if (Capabilities.BrightnessSupported && settingSendingBuffer.Brightness <= GammaRampControl.MAX_BRIGHTNESS &&
+                    settingSendingBuffer.Brightness >= GammaRampControl.MIN_BRIGHTNESS)
                 {
                     try
                     {
@@ -151,8 +151,8 @@ namespace PeripheralSettingsMgr.Models.DisplayModes
                     }
                 }
 
-                if (Capabilities.ContrastSupported && settingSendingBuffer.Contrast <= 100 &&
-                    settingSendingBuffer.Contrast >= 0)
+                if (Capabilities.ContrastSupported && settingSendingBuffer.Contrast <= GammaRampControl.MAX_CONTRAST &&
+                    settingSendingBuffer.Contrast >= GammaRampControl.MIN_CONTRAST)
                 {
                     try
                     {
