@@ -103,7 +103,7 @@ namespace PerformanceTuningLibrary
             var fanCapabilityParameter = GetFanCapabilityParameter();
             var result = WMIWrapper.WMICall(FAN_PROFILE_REPORT, fanCapabilityParameter);
 
-            if (result.Length >= 6 && result[0] == NO_ERROR)
+            if (result.Length >= RETURN_BYTE_NUM_SUPPORT && result[0] == NO_ERROR)
             {
                 CurrentMode = (FanMode) result[5];
             }
@@ -292,7 +292,7 @@ namespace PerformanceTuningLibrary
         {
             var fanCapabilityParameter = GetFanCapabilityParameter();
             var result = WMIWrapper.WMICall(FAN_PROFILE_REPORT, fanCapabilityParameter);
-            if (result.Length >= 6 && result[0] == NO_ERROR)
+            if (result.Length >= RETURN_BYTE_NUM_SUPPORT && result[0] == NO_ERROR)
             {
                 FanCount = result[3];
                 _fanModeSupport = result[4];
