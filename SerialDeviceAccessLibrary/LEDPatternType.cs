@@ -7,7 +7,7 @@ namespace SerialDeviceAccessLibrary
         /// <summary>
         /// Keys are digit chars, so a pattern index must be turned into its digit before lookup.
         /// </summary>
-        public Dictionary<char, string> LEDPatternTypeDictory { get; }
+        public Dictionary<char, string> LEDPatternTypeDictionary { get; }
         public uint LedPatternTypeZeroIndex { get; }
         public uint LedPatternTypeOneMaxIndex { get; }
         public uint LedPatternTypeTwoMaxIndex { get; }
@@ -17,7 +17,7 @@ namespace SerialDeviceAccessLibrary
 
         public LEDPatternType()
         {
-            LEDPatternTypeDictory = new Dictionary<char, string>()
+            LEDPatternTypeDictionary = new Dictionary<char, string>()
             {{'0',"None"},
              {'1', "C1 , Vx , Rtr5B , Dx" },
              {'2',"C1 , Vx , RB , Dx" },
