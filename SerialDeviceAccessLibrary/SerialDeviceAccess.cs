@@ -824,11 +824,11 @@ namespace SerialDeviceAccessLibrary
             }
             // Only the last reply in the buffer is decoded. With 49 fields this starts at index
             // 24.
-            int magicIndex = strBuffer.Length - (int)receiveMessageLength;
+            int lastReplyStart = strBuffer.Length - (int)receiveMessageLength;
             // data[i] = strBuffer[1]~strBuffer[24]
             for (int i = 0; i < receiveMessageLength; i++)
             {
-                data[i] = strBuffer[magicIndex + i];
+                data[i] = strBuffer[lastReplyStart + i];
             }
             // Fields 4..10 hold the seven palette values in C1..C7 order.
             byte palette1 = Convert.ToByte(data[4]);
@@ -856,7 +856,7 @@ namespace SerialDeviceAccessLibrary
             {
                 // data前面四個為patternindex data[0..3]--
                 byte patternIndex = Convert.ToByte(data[count]);
-                byte brihgtness = Convert.ToByte(data[count + 11]);
+                byte brightness = Convert.ToByte(data[count + 11]);
                 byte speed = Convert.ToByte(data[count + 15]);
                 byte rainbow = Convert.ToByte(data[count + 19]);
                 byte palette1NeedChange = Convert.ToByte(data[count + 4]);
@@ -871,22 +871,22 @@ namespace SerialDeviceAccessLibrary
                          (patternIndex <= _ledPatternType.LedPatternTypeOneMaxIndex))
                 {
                     templedPattern = new LedPattern(Convert.ToByte(c), patternIndex, palette1NeedChange,
-                                                    brihgtness, rainbow, speed);
+                                                    brightness, rainbow, speed);
                 }
                 else if (patternIndex > _ledPatternType.LedPatternTypeOneMaxIndex &&
                          patternIndex <= _ledPatternType.LedPatternTypeTwoMaxIndex)
                 {
                     templedPattern = new LedPattern(Convert.ToByte(c), patternIndex, palette5, palette6, palette7,
-                                                    brihgtness, speed);
+                                                    brightness, speed);
                 }
                 else if (patternIndex > _ledPatternType.LedPatternTypeTwoMaxIndex &&
                          patternIndex < _ledPatternType.LedPatternTypeThreeMaxIndex)
                 {
-                    templedPattern = new LedPattern(Convert.ToByte(c), patternIndex, brihgtness);
+                    templedPattern = new LedPattern(Convert.ToByte(c), patternIndex, brightness);
                 }
                 else
                 {
-                    templedPattern = new LedPattern(Convert.ToByte(c), patternIndex, palette1, brihgtness,
+                    templedPattern = new LedPattern(Convert.ToByte(c), patternIndex, palette1, brightness,
                                                     rainbow);
                 }
                 ledpatternList.Add(templedPattern);
@@ -1113,9 +1113,9 @@ namespace SerialDeviceAccessLibrary
             return false;
         }
 
-        private static void SerialPortSetting(string SeiralPortName)
+        private static void SerialPortSetting(string SerialPortName)
         {
-            _serialPort.PortName = SeiralPortName;
+            _serialPort.PortName = SerialPortName;
             _serialPort.BaudRate = 9600;
             _serialPort.Parity = Parity.None;
             _serialPort.DataBits = 8;
@@ -1130,8 +1130,8 @@ namespace SerialDeviceAccessLibrary
         {
             // Uses WMI, so this runs only on Windows.
             ManagementObjectSearcher finder = new ManagementObjectSearcher("SELECT * FROM WIN32_PnPEntity");
-            ManagementObjectCollection collecttion = finder.Get();
-            foreach (ManagementObject manageObject in collecttion)
+            ManagementObjectCollection collection = finder.Get();
+            foreach (ManagementObject manageObject in collection)
             {
                 if ((manageObject["Caption"] != null) &&
                     manageObject["Caption"].ToString().Contains("(COM"))
