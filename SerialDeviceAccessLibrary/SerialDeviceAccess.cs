@@ -831,13 +831,13 @@ namespace SerialDeviceAccessLibrary
                 data[i] = strBuffer[lastReplyStart + i];
             }
             // Fields 4..10 hold the seven palette values in C1..C7 order.
-            byte palette1 = Convert.ToByte(data[4]);
-            byte palette2 = Convert.ToByte(data[5]);
-            byte palette3 = Convert.ToByte(data[6]);
-            byte palette4 = Convert.ToByte(data[7]);
-            byte palette5 = Convert.ToByte(data[8]);
-            byte palette6 = Convert.ToByte(data[9]);
-            byte palette7 = Convert.ToByte(data[10]);
+            byte palette1 = Convert.ToByte(data[ReceiveMessageOffsetSettings.C1PaletteOffset]);
+            byte palette2 = Convert.ToByte(data[ReceiveMessageOffsetSettings.C2PaletteOffset]);
+            byte palette3 = Convert.ToByte(data[ReceiveMessageOffsetSettings.C3PaletteOffset]);
+            byte palette4 = Convert.ToByte(data[ReceiveMessageOffsetSettings.C4PaletteOffset]);
+            byte palette5 = Convert.ToByte(data[ReceiveMessageOffsetSettings.C5PaletteOffset]);
+            byte palette6 = Convert.ToByte(data[ReceiveMessageOffsetSettings.C6PaletteOffset]);
+            byte palette7 = Convert.ToByte(data[ReceiveMessageOffsetSettings.C7PaletteOffset]);
 
             // Update the palette status.
             _paletteStatus[0] = palette1;
@@ -856,10 +856,10 @@ namespace SerialDeviceAccessLibrary
             {
                 // data前面四個為patternindex data[0..3]--
                 byte patternIndex = Convert.ToByte(data[count]);
-                byte brightness = Convert.ToByte(data[count + 11]);
-                byte speed = Convert.ToByte(data[count + 15]);
-                byte rainbow = Convert.ToByte(data[count + 19]);
-                byte palette1NeedChange = Convert.ToByte(data[count + 4]);
+                byte brightness = Convert.ToByte(data[count + ReceiveMessageOffsetSettings.MaxBrightnessOffset]);
+                byte speed = Convert.ToByte(data[count + ReceiveMessageOffsetSettings.PatternSpeedOffset]);
+                byte rainbow = Convert.ToByte(data[count + ReceiveMessageOffsetSettings.RainBowOffset]);
+                byte palette1NeedChange = Convert.ToByte(data[count + ReceiveMessageOffsetSettings.C1PaletteOffset]);
                 // Which constructor is used depends on the index range reported by the device. The
                 // last range, which includes the ThreeMax index itself, is built with palette1
                 // whatever the channel.
@@ -907,11 +907,11 @@ namespace SerialDeviceAccessLibrary
             BntStatus buttonStatus;
             // The last field still carries the carriage return of the "\r\n" line ending. Anything
             // other than "1\r" or "0\r" is reported as NotSetting.
-            if (data[23] == "1\r")
+            if (data[DataReaderObjectSettings.ReceivedBtnIndex] == "1\r")
             {
                 buttonStatus = BntStatus.On;
             }
-            else if (data[23] == "0\r")
+            else if (data[DataReaderObjectSettings.ReceivedBtnIndex] == "0\r")
             {
                 buttonStatus = BntStatus.Off;
             }
@@ -1054,7 +1054,7 @@ namespace SerialDeviceAccessLibrary
                         throw new Exception("[Error] receive fail.");
                     }
                     // 讀device當前各個氛圍燈狀態為多少
-                    LedStatus getStatus = TranslateMsgToLedPattern(messageList, 25);
+                    LedStatus getStatus = TranslateMsgToLedPattern(messageList, DataReaderObjectSettings.CurrentPatternsParametersNum);
                     CurrentStatusChanged(getStatus);
                 }
                 catch (Exception)
