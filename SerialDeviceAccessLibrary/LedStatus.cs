@@ -10,9 +10,9 @@ namespace SerialDeviceAccessLibrary
         public byte channel;
         public byte patternIndex;
         public List<byte> palette = new List<byte>();
-        public byte maxBrightness = 0xff;
-        public byte speed = 0xff;
-        public byte rainBow = 0xff;
+        public byte maxBrightness = LEDPatternDefaultValueSettings.ParametersDefaultValue;
+        public byte speed = LEDPatternDefaultValueSettings.ParametersDefaultValue;
+        public byte rainBow = LEDPatternDefaultValueSettings.ParametersDefaultValue;
 
         public LedPattern()
         {

@@ -649,7 +649,7 @@ namespace SerialDeviceAccessLibrary
 
             // Maxbrightness command.
             // 255 as mean it is uninstall.
-            if ((ledPattern.maxBrightness != 0xff) &&
+            if ((ledPattern.maxBrightness != LEDPatternDefaultValueSettings.ParametersDefaultValue) &&
                 (ledPattern.maxBrightness != nowPatternParameters.maxBrightness))
             {
                 byte[] fourthResult = CombineByteArray(channel,
@@ -661,7 +661,7 @@ namespace SerialDeviceAccessLibrary
 
             // Rainbow command
             // 255 as mean it is uninstall.
-            if ((ledPattern.rainBow != 0xff) &&
+            if ((ledPattern.rainBow != LEDPatternDefaultValueSettings.ParametersDefaultValue) &&
                 (ledPattern.rainBow != nowPatternParameters.rainBow))
             {
                 byte[] fourthResult = CombineByteArray(channel,
@@ -673,7 +673,7 @@ namespace SerialDeviceAccessLibrary
 
             // Speed command
             // 255 as mean it is uninstall.
-            if ((ledPattern.speed != 255) &&
+            if ((ledPattern.speed != LEDPatternDefaultValueSettings.ParametersDefaultValue) &&
                 (ledPattern.speed != nowPatternParameters.speed))
             {
                 byte[] fourthResult = CombineByteArray(channel,
@@ -705,18 +705,18 @@ namespace SerialDeviceAccessLibrary
             {
                 outParameterRecord.Add(0x02);
             }
-            if (ledPattern.maxBrightness != 0xFF)
+            if (ledPattern.maxBrightness != LEDPatternDefaultValueSettings.ParametersDefaultValue)
             {
                 if (ledPattern.maxBrightness < 0 || ledPattern.maxBrightness > 0x05)
                 {
                     outParameterRecord.Add(0x03);
                 }
             }
-            if (ledPattern.rainBow != 0xFF && ledPattern.rainBow != 1 && ledPattern.rainBow != 0)
+            if (ledPattern.rainBow != LEDPatternDefaultValueSettings.ParametersDefaultValue && ledPattern.rainBow != 1 && ledPattern.rainBow != 0)
             {
                 outParameterRecord.Add(0x05);
             }
-            if (ledPattern.speed != 0xFF)
+            if (ledPattern.speed != LEDPatternDefaultValueSettings.ParametersDefaultValue)
             {
                 if (ledPattern.speed < 0 || ledPattern.speed > 0x05)
                 {
@@ -742,18 +742,18 @@ namespace SerialDeviceAccessLibrary
             }
             if (ledPattern.channel == 0x41)
             {
-                if (ledPattern.maxBrightness != 0xFF)
+                if (ledPattern.maxBrightness != LEDPatternDefaultValueSettings.ParametersDefaultValue)
                 {
                     if (ledPattern.maxBrightness < 0 || ledPattern.maxBrightness > 0x05)
                     {
                         outParameterRecord.Add(0x03);
                     }
                 }
-                if (ledPattern.rainBow != 0xFF && ledPattern.rainBow != 1 && ledPattern.rainBow != 0)
+                if (ledPattern.rainBow != LEDPatternDefaultValueSettings.ParametersDefaultValue && ledPattern.rainBow != 1 && ledPattern.rainBow != 0)
                 {
                     outParameterRecord.Add(0x05);
                 }
-                if (ledPattern.speed != 0xFF)
+                if (ledPattern.speed != LEDPatternDefaultValueSettings.ParametersDefaultValue)
                 {
                     outParameterRecord.Add(0x06);
                 }
@@ -773,7 +773,7 @@ namespace SerialDeviceAccessLibrary
             }
             if (ledPattern.patternIndex == 8)
             {
-                if (ledPattern.maxBrightness != 0xFF)
+                if (ledPattern.maxBrightness != LEDPatternDefaultValueSettings.ParametersDefaultValue)
                 {
                     if ((ledPattern.maxBrightness < 0x00) || (ledPattern.maxBrightness > 0x05))
                     {
@@ -784,11 +784,11 @@ namespace SerialDeviceAccessLibrary
                 {
                     outParameterRecord.Add(0x04);
                 }
-                if (ledPattern.rainBow != 0xFF)
+                if (ledPattern.rainBow != LEDPatternDefaultValueSettings.ParametersDefaultValue)
                 {
                     outParameterRecord.Add(0x05);
                 }
-                if (ledPattern.speed != 0xFF)
+                if (ledPattern.speed != LEDPatternDefaultValueSettings.ParametersDefaultValue)
                 {
                     outParameterRecord.Add(0x06);
                 }
