@@ -1,7 +1,7 @@
 using System;
 using System.Drawing;
 
-namespace NucLedMgr._Arduino.Models
+namespace NucLedMgr.Arduino.Models
 {
     public class RgbToColorPaletteConverter
     {
