@@ -111,16 +111,15 @@ namespace NucLedMgr.Models.Indicators
 						red = item.Value;
 						break;
 					case 3:
-						blue = item.Value;
+						green = item.Value;
 						break;
 					case 4:
-						green = item.Value;
+						blue = item.Value;
 						break;
 				}
 			}
-			// The green and blue bytes are passed in swapped order. Item 3 lands in the green
-			// channel and item 4 in the blue.
-			var color = Color.FromRgb(red, blue, green);
+			// Item 2 is the red channel, item 3 the green and item 4 the blue.
+			var color = Color.FromRgb(red, green, blue);
 			InitializeColor(color);
 		}
 		public void SetControlItems(List<ControlItem> controlItems)

@@ -52,8 +52,8 @@ namespace NucLedMgr.Models.Indicators {
 
             // Each channel defaults to 255, so a colour index missing from the saved list leaves
             // that channel at full value.
-            byte b = 255;
             byte r = 255;
+            byte b = 255;
             byte g = 255;
 
             foreach (ControlItem item in controlItems) {
@@ -75,19 +75,19 @@ namespace NucLedMgr.Models.Indicators {
                         frequencySupported = true;
                         break;
                     case 3:
-                        b = item.Value;
+                        r = item.Value;
                         break;
                     case 4:
                         g = item.Value;
                         break;
                     case 5:
-                        r = item.Value;
+                        b = item.Value;
                         break;
                 }
             }
-            // The arguments go to FromRgb in the order b, g, r, so the value saved under index 3
-            // becomes the red channel and index 5 the blue channel of the colour.
-            Color color = Color.FromRgb(b, g, r);
+            // The value saved under index 3 is the red channel of the colour, index 4 the green
+            // and index 5 the blue.
+            Color color = Color.FromRgb(r, g, b);
             InitializeColor(color);
         }
 
@@ -173,7 +173,7 @@ namespace NucLedMgr.Models.Indicators {
                     ColorSetting = new DualColor_White(3, color, UpdateControlItem);
                     break;
                 case ColorType.RGB:
-                    // Blue, green and red take indices 3, 4 and 5, matching the restoring
+                    // Red, green and blue take indices 3, 4 and 5, matching the restoring
                     // constructor's switch.
                     ColorSetting = new RGBColor(3, 4, 5, color, UpdateControlItem);
                     break;

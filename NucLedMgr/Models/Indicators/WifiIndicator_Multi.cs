@@ -35,8 +35,8 @@ namespace NucLedMgr.Models.Indicators {
         public WifiIndicator_Multi(ColorType colorType, List<ControlItem> controlItems) {
             ColorType = colorType;
 
-            byte b = 255;
             byte r = 255;
+            byte b = 255;
             byte g = 255;
             // Brightness is index 0 and the colour channels follow at 1 to 3.
             foreach (ControlItem item in controlItems) {
@@ -46,20 +46,20 @@ namespace NucLedMgr.Models.Indicators {
                         Brightness.PropertyChanged += UpdateControlItem;
                         break;
                     case 1:
-                        b = item.Value;
+                        r = item.Value;
                         break;
                     case 2:
                         g = item.Value;
                         break;
                     case 3:
-                        r = item.Value;
+                        b = item.Value;
                         break;
                 }
             }
             // ColorSetting is still null at this point, so only brightness is applied here; the
             // colour comes from InitializeColor on the next lines.
             SetControlItems(controlItems);
-            Color color = Color.FromRgb(b, g, r);
+            Color color = Color.FromRgb(r, g, b);
             InitializeColor(color);
         }
 
@@ -165,7 +165,7 @@ namespace NucLedMgr.Models.Indicators {
                     ColorSetting = new DualColor_White(1, color, UpdateControlItem);
                     break;
                 case ColorType.RGB:
-                    // Blue, green and red take indices 1, 2 and 3, directly after brightness at 0,
+                    // Red, green and blue take indices 1, 2 and 3, directly after brightness at 0,
                     // matching the restoring constructor.
                     ColorSetting = new RGBColor(1, 2, 3, color, UpdateControlItem);
                     break;
