@@ -89,27 +89,27 @@ namespace NucLedMgr.Models.Indicators
 		public PowerStateIndicator_Multi(ColorType colorType, List<ControlItem> controlItems)
 		{
 			ColorType = colorType;
-			ControlItem s0B = new ControlItem(0, false),
-				s0G = new ControlItem(1, false),
-				s0R = new ControlItem(2, false),
+			ControlItem s0Brightness = new ControlItem(0, false),
+				s0Behavior = new ControlItem(1, false),
+				s0Frequency = new ControlItem(2, false),
 				s0LedR = new ControlItem(3, false),
 				s0LedG = new ControlItem(4, false),
 				s0LedB = new ControlItem(5, false),
-				s3B = new ControlItem(6, false),
-				s3G = new ControlItem(7, false),
-				s3R = new ControlItem(8, false),
+				s3Brightness = new ControlItem(6, false),
+				s3Behavior = new ControlItem(7, false),
+				s3Frequency = new ControlItem(8, false),
 				s3LedR = new ControlItem(9, false),
 				s3LedG = new ControlItem(10, false),
 				s3LedB = new ControlItem(11, false),
-				readyB = new ControlItem(12, false),
-				readyG = new ControlItem(13, false),
-				readyR = new ControlItem(14, false),
+				readyBrightness = new ControlItem(12, false),
+				readyBehavior = new ControlItem(13, false),
+				readyFrequency = new ControlItem(14, false),
 				readyLedR = new ControlItem(15, false),
 				readyLedG = new ControlItem(16, false),
 				readyLedB = new ControlItem(17, false),
-				s5B = new ControlItem(18, false),
-				s5G = new ControlItem(19, false),
-				s5R = new ControlItem(20, false),
+				s5Brightness = new ControlItem(18, false),
+				s5Behavior = new ControlItem(19, false),
+				s5Frequency = new ControlItem(20, false),
 				s5LedR = new ControlItem(21, false),
 				s5LedG = new ControlItem(22, false),
 				s5LedB = new ControlItem(23, false);
@@ -121,13 +121,13 @@ namespace NucLedMgr.Models.Indicators
 					case 0:
 						// The saved item object itself is reused. The same holds for the other
 						// three states.
-						s0B = item;
+						s0Brightness = item;
 						break;
 					case 1:
-						s0G = item;
+						s0Behavior = item;
 						break;
 					case 2:
-						s0R = item;
+						s0Frequency = item;
 						break;
 					case 3:
 						s0LedR = item;
@@ -139,13 +139,13 @@ namespace NucLedMgr.Models.Indicators
 						s0LedB = item;
 						break;
 					case 6:
-						s3B = item;
+						s3Brightness = item;
 						break;
 					case 7:
-						s3G = item;
+						s3Behavior = item;
 						break;
 					case 8:
-						s3R = item;
+						s3Frequency = item;
 						break;
 					case 9:
 						s3LedR = item;
@@ -157,13 +157,13 @@ namespace NucLedMgr.Models.Indicators
 						s3LedB = item;
 						break;
 					case 12:
-						readyB = item;
+						readyBrightness = item;
 						break;
 					case 13:
-						readyG = item;
+						readyBehavior = item;
 						break;
 					case 14:
-						readyR = item;
+						readyFrequency = item;
 						break;
 					case 15:
 						readyLedR = item;
@@ -175,13 +175,13 @@ namespace NucLedMgr.Models.Indicators
 						readyLedB = item;
 						break;
 					case 18:
-						s5B = item;
+						s5Brightness = item;
 						break;
 					case 19:
-						s5G = item;
+						s5Behavior = item;
 						break;
 					case 20:
-						s5R = item;
+						s5Frequency = item;
 						break;
 					case 21:
 						s5LedR = item;
@@ -196,13 +196,13 @@ namespace NucLedMgr.Models.Indicators
 			}
 			// The colour bytes are read as red, green, blue from slots 3, 4, 5. For example,
 			// values 255, 128, 0 give an orange colour.
-			S0 = new PowerState_Multi(s0B, s0G, s0R, 3, 4, 5, colorType, Color.FromRgb(s0LedR.Value, s0LedG.Value, s0LedB.Value), UpdateControlItem);
+			S0 = new PowerState_Multi(s0Brightness, s0Behavior, s0Frequency, 3, 4, 5, colorType, Color.FromRgb(s0LedR.Value, s0LedG.Value, s0LedB.Value), UpdateControlItem);
 			S0Supported = S0.SupportedState;
-			S3 = new PowerState_Multi(s3B, s3G, s3R, 9, 10, 11, colorType, Color.FromRgb(s3LedR.Value, s3LedG.Value, s3LedB.Value), UpdateControlItem);
+			S3 = new PowerState_Multi(s3Brightness, s3Behavior, s3Frequency, 9, 10, 11, colorType, Color.FromRgb(s3LedR.Value, s3LedG.Value, s3LedB.Value), UpdateControlItem);
 			S3Supported = S3.SupportedState;
-			ReadyMode = new PowerState_Multi(readyB, readyG, readyR, 15, 16, 17, colorType, Color.FromRgb(readyLedR.Value, readyLedG.Value, readyLedB.Value), UpdateControlItem);
+			ReadyMode = new PowerState_Multi(readyBrightness, readyBehavior, readyFrequency, 15, 16, 17, colorType, Color.FromRgb(readyLedR.Value, readyLedG.Value, readyLedB.Value), UpdateControlItem);
 			ReadyModeSupported = ReadyMode.SupportedState;
-			S5 = new PowerState_Multi(s5B, s5G, s5R, 21, 22, 23, colorType, Color.FromRgb(s5LedR.Value, s5LedG.Value, s5LedB.Value), UpdateControlItem);
+			S5 = new PowerState_Multi(s5Brightness, s5Behavior, s5Frequency, 21, 22, 23, colorType, Color.FromRgb(s5LedR.Value, s5LedG.Value, s5LedB.Value), UpdateControlItem);
 			S5Supported = S5.SupportedState;
 			// This reapplies the saved values to the newly built states, one state at a time.
 			ControlItems = controlItems;
