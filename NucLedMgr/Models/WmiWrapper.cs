@@ -104,9 +104,9 @@ namespace NucLedMgr.Models
             // LED.
             if (responseData != null && responseData.Length >= 4 && responseData[0] == NO_ERROR)
             {
-                byte[] LedTypes = new byte[3];
-                Array.Copy(responseData, 1, LedTypes, 0, 3);
-                return LedTypes;
+                byte[] IndicatorTypes = new byte[3];
+                Array.Copy(responseData, 1, IndicatorTypes, 0, 3);
+                return IndicatorTypes;
             }
             // Return an empty list
             return new byte[0];
@@ -125,9 +125,9 @@ namespace NucLedMgr.Models
 
             if (responseData != null && responseData.Length >= 4 && responseData[0] == NO_ERROR)
             {
-                byte[] LedTypes = new byte[3];
-                Array.Copy(responseData, 1, LedTypes, 0, 3);
-                return LedTypes;
+                byte[] ControlItems = new byte[3];
+                Array.Copy(responseData, 1, ControlItems, 0, 3);
+                return ControlItems;
             }
             // Return an empty list
             return new byte[0];
