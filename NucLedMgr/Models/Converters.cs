@@ -163,11 +163,11 @@ namespace NucLedMgr.Models
                 Led comparativeLed = (Led)values[1];
 
                 IndicatorType primaryType = primaryLed.SelectedIndicator.IndicatorType;
-                IndicatorType comparitivePassedType = (IndicatorType)parameter;
+                IndicatorType comparativePassedType = (IndicatorType)parameter;
 
                 // This compares references, so it means the very same Led object whose selected
                 // indicator has the type given in the parameter.
-                if (primaryLed == comparativeLed && comparitivePassedType == primaryType)
+                if (primaryLed == comparativeLed && comparativePassedType == primaryType)
                     return Visibility.Visible;
             }
 
@@ -177,9 +177,9 @@ namespace NucLedMgr.Models
                 IIndicator comparativeIndicator = (IIndicator)values[1];
 
                 IndicatorType primaryType = primaryLed.SelectedIndicator.IndicatorType;
-                IndicatorType comparitivePassedType = (IndicatorType)parameter;
+                IndicatorType comparativePassedType = (IndicatorType)parameter;
 
-                if (primaryLed.SelectedIndicator == comparativeIndicator && primaryType == comparitivePassedType)
+                if (primaryLed.SelectedIndicator == comparativeIndicator && primaryType == comparativePassedType)
                     return Visibility.Visible;
             }
 

@@ -60,7 +60,7 @@ namespace NucLedMgr.Models
         private DelegateCommand _decreaseFrequency;
         private DelegateCommand _highlightLed;
         private DelegateCommand _unhighlightLed;
-        private DelegateCommand __updateUI;
+        private DelegateCommand _updateUI;
 
         [JsonProperty]
         public LedType LedType { get; private set; }
@@ -351,8 +351,8 @@ namespace NucLedMgr.Models
 
         public DelegateCommand UpdateUI
         {
-            get { return __updateUI; }
-            set { SetProperty(ref __updateUI, value); }
+            get { return _updateUI; }
+            set { SetProperty(ref _updateUI, value); }
         }
 
         /// <summary>
@@ -407,7 +407,7 @@ namespace NucLedMgr.Models
 
             _highlightLed = new DelegateCommand(ToggleHighlight);
             _unhighlightLed = new DelegateCommand(ToggleHighlight);
-            __updateUI = new DelegateCommand(RefreshUi);
+            _updateUI = new DelegateCommand(RefreshUi);
             _increaseFrequency = new DelegateCommand(Increase);
             _decreaseFrequency = new DelegateCommand(Decrease);
         }
@@ -422,7 +422,7 @@ namespace NucLedMgr.Models
             _currentPowerOption = PowerStateOptions.none;
             _highlightLed = new DelegateCommand(ToggleHighlight);
             _unhighlightLed = new DelegateCommand(ToggleHighlight);
-            __updateUI = new DelegateCommand(RefreshUi);
+            _updateUI = new DelegateCommand(RefreshUi);
             _increaseFrequency = new DelegateCommand(Increase);
             _decreaseFrequency = new DelegateCommand(Decrease);
         }
@@ -523,17 +523,17 @@ namespace NucLedMgr.Models
 
             colors.Add(new WmiColorPickerData(0, true, _gradient,
                 _colorMgr, Colors.Transparent,
-                ColorChangeOccured));
+                ColorChangeOccurred));
 
             colors.Add(new WmiColorPickerData(1, true, _gradient,
                 _colorMgr, Colors.Transparent,
-                ColorChangeOccured));
+                ColorChangeOccurred));
             colors.Add(new WmiColorPickerData(2, true, _gradient,
                 _colorMgr, Colors.Transparent,
-                ColorChangeOccured));
+                ColorChangeOccurred));
             colors.Add(new WmiColorPickerData(3, true, _gradient,
                 _colorMgr, Colors.Transparent,
-                ColorChangeOccured));
+                ColorChangeOccurred));
 
 
             SelectedColors = colors;
@@ -1032,7 +1032,7 @@ namespace NucLedMgr.Models
             return null;
         }
 
-        public void ColorChangeOccured(Color color)
+        public void ColorChangeOccurred(Color color)
         {
             InitializeColor(color, CurrentPowerOption);
             RaisePropertyChanged("SelectedColor");

@@ -150,7 +150,7 @@ namespace NucLedMgr.ViewModels
 			// handled. LedsAvailable is forced true.
 			if (NucType != NucType.Error)
 			{
-				_events.GetEvent<LedsLoadedEvent>().Subscribe(ChassisVisable, ThreadOption.UIThread);
+				_events.GetEvent<LedsLoadedEvent>().Subscribe(ChassisVisible, ThreadOption.UIThread);
 				OpenDetailView = new DelegateCommand(NavToDetailView);
 				_events.GetEvent<NavigateToProfilesView>().Subscribe(RefreshUI);
 				_events.GetEvent<LedColorBehaviorChangeEvent>().Subscribe(UpdateUiPattern);
@@ -179,7 +179,7 @@ namespace NucLedMgr.ViewModels
 			RaisePropertyChanged("OpenDetailView");
 		}
 
-		private void ChassisVisable(bool b)
+		private void ChassisVisible(bool b)
 		{
 			LedsAvailable = b;
 			RaisePropertyChanged("LedsAvailable");

@@ -179,7 +179,7 @@ namespace NucLedMgr.Arduino.Models
         _rainbow,
         _colorMgr,
         colorMgr.First,
-        ColorChangeOccured
+        ColorChangeOccurred
       );
 
       _multiColors = new ObservableCollection<ArduinoColorPickerData>()
@@ -189,21 +189,21 @@ namespace NucLedMgr.Arduino.Models
           _rainbow,
           _colorMgr,
           colorMgr.First,
-          ColorChangeOccured
+          ColorChangeOccurred
         ),
         new ArduinoColorPickerData (
           1,
           _rainbow,
           _colorMgr,
           colorMgr.Second,
-          ColorChangeOccured
+          ColorChangeOccurred
         ),
         new ArduinoColorPickerData (
           2,
           _rainbow,
           _colorMgr,
           colorMgr.Third,
-          ColorChangeOccured
+          ColorChangeOccurred
         ),
       };
 
@@ -248,7 +248,7 @@ namespace NucLedMgr.Arduino.Models
     }
 
     // Follows the ArduinoColorPickerData.ColorChangeDelegate definition.
-    private void ColorChangeOccured(bool SetOnly)
+    private void ColorChangeOccurred(bool SetOnly)
     {
       _events.GetEvent<ZoneSettingChangeEvent>().Publish(
         new Tuple<LedPattern, bool>(ToArduinoLedPattern(), SetOnly)
