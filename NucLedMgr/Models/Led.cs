@@ -561,7 +561,7 @@ namespace NucLedMgr.Models
 
                     }
 
-                    ((ColorPickerData)SelectedColors[0]).SelectedColor = single.S0.Color.CurrentColor;
+                    SelectedColors[0].SelectedColor = single.S0.Color.CurrentColor;
                 }
             }
             else if (SelectedIndicator is PowerStateIndicator_Multi)
@@ -606,7 +606,7 @@ namespace NucLedMgr.Models
                         multi.S0.ColorSetting.CurrentColor = Colors.Blue;
                     }
 
-                    ((ColorPickerData)SelectedColors[0]).SelectedColor = multi.S0.ColorSetting.CurrentColor;
+                    SelectedColors[0].SelectedColor = multi.S0.ColorSetting.CurrentColor;
                 }
             }
             else if (SelectedIndicator is PowerLimitIndicator_Multi)
@@ -617,23 +617,23 @@ namespace NucLedMgr.Models
                 if (multi.GetControlItems().FirstOrDefault(i => i.Index == 0).Value == 0)
                 {
                     SelectedColors[1].PlaceholderColor = Colors.Red;
-                    ((ColorPickerData)SelectedColors[0]).SelectedColor = Colors.Green;
+                    SelectedColors[0].SelectedColor = Colors.Green;
                 }
                 else
                 {
                     SelectedColors[1].PlaceholderColor = Colors.Black;
-                    ((ColorPickerData)SelectedColors[0]).SelectedColor = multi.ColorSetting.CurrentColor;
+                    SelectedColors[0].SelectedColor = multi.ColorSetting.CurrentColor;
                 }
                 
             }
             else if (!(SelectedIndicator is SoftwareIndicator_Multi))
             {
-                ((ColorPickerData)SelectedColors[0]).SelectedColor = SelectedIndicator.ColorSetting.CurrentColor;
+                SelectedColors[0].SelectedColor = SelectedIndicator.ColorSetting.CurrentColor;
             }
 
             // SelectedColor always follows picker 0, so for power states it is the S0 colour,
             // whichever state is current.
-            SelectedColor = ((ColorPickerData)SelectedColors[0]).SelectedColor;
+            SelectedColor = SelectedColors[0].SelectedColor;
             RaisePropertyChanged("SelectedColors");
         }
 
@@ -1177,7 +1177,7 @@ namespace NucLedMgr.Models
                     found = true;
                     break;
                 }
-                else if (item.Index == (int?)index)
+                else if (item.Index == index)
                 {
                     item.Value = 50;
                 }

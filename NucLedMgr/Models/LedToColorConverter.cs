@@ -62,23 +62,23 @@ namespace NucLedMgr.Models
                                 // shows a fixed green-to-red gradient instead of the chosen
                                 // colour. FirstOrDefault returns null when no item has index 0,
                                 // and reading Value then throws.
-                                if ((indicator as PowerLimitIndicator_Multi).GetControlItems().FirstOrDefault(i => i.Index == 0).Value == 0)
+                                if (indicator.GetControlItems().FirstOrDefault(i => i.Index == 0).Value == 0)
                                 {
                                     return OtherGradient(Colors.Green, Colors.Red);
                                 }
                             }
                             // Power-limit and software modes fade the first selected colour to
                             // black from left to right.
-                            return OtherGradient((led.SelectedColors[0] as ColorPickerData).SelectedColor, Colors.Black);
+                            return OtherGradient(led.SelectedColors[0].SelectedColor, Colors.Black);
                         case IndicatorType.Software:
-                            return OtherGradient((led.SelectedColors[0] as ColorPickerData).SelectedColor, Colors.Black);
+                            return OtherGradient(led.SelectedColors[0].SelectedColor, Colors.Black);
                         default:
                             return new SolidColorBrush(led.SelectedColor);
                     }
                 }
                 else
                 {
-                    return new SolidColorBrush((led.SelectedColors[0] as ColorPickerData).SelectedColor);
+                    return new SolidColorBrush(led.SelectedColors[0].SelectedColor);
                 }
             }
             return new SolidColorBrush(Colors.Transparent);

@@ -1241,7 +1241,7 @@ namespace NucLedMgr.Models
             // instead. The flag is cleared first because Reset returns at once while it is set.
             if (PreviousSettings.Count > 0)
             {
-                Task.Run((Action)(() =>
+                Task.Run(() =>
                 {
                     // The current profile's LEDs are replaced in place, so the restored state is
                     // what gets saved to that profile's file.
@@ -1277,7 +1277,7 @@ namespace NucLedMgr.Models
                     // restore.
                     _disabled = false;
                     _processingChanges = false;
-                }));
+                });
             }
             else
             {

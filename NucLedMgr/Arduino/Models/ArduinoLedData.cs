@@ -283,20 +283,20 @@ namespace NucLedMgr.Arduino.Models
         // dispatcher thread.
         Application.Current.Dispatcher.Invoke(() =>
         {
-          _singleColor.UpdateUiColorHsv((int)pattern.palette[0]);
+          _singleColor.UpdateUiColorHsv(pattern.palette[0]);
         });
       }
       else if (ColorSupport == 3 && pattern.palette.Count >= 3)
       {
-        _colorMgr.First = ArduinoColorPickerData.ColorFromFastLedHsv((int)pattern.palette[0]);
-        _colorMgr.Second = ArduinoColorPickerData.ColorFromFastLedHsv((int)pattern.palette[1]);
-        _colorMgr.Third = ArduinoColorPickerData.ColorFromFastLedHsv((int)pattern.palette[2]);
+        _colorMgr.First = ArduinoColorPickerData.ColorFromFastLedHsv(pattern.palette[0]);
+        _colorMgr.Second = ArduinoColorPickerData.ColorFromFastLedHsv(pattern.palette[1]);
+        _colorMgr.Third = ArduinoColorPickerData.ColorFromFastLedHsv(pattern.palette[2]);
 
         Application.Current.Dispatcher.Invoke(() =>
         {
-          _multiColors[0].UpdateUiColorHsv((int)pattern.palette[0]);
-          _multiColors[1].UpdateUiColorHsv((int)pattern.palette[1]);
-          _multiColors[2].UpdateUiColorHsv((int)pattern.palette[2]);
+          _multiColors[0].UpdateUiColorHsv(pattern.palette[0]);
+          _multiColors[1].UpdateUiColorHsv(pattern.palette[1]);
+          _multiColors[2].UpdateUiColorHsv(pattern.palette[2]);
         });
       }
 
@@ -579,7 +579,7 @@ namespace NucLedMgr.Arduino.Models
           _speedSupported = false;
           _rainbowSupported = false;
           // The Skull zone is the only zone that gets ProjectSpecific2 without rainbow.
-          _rainbow = ((int)Index == (int)MonsterCoveZone.Skull) ? false : true;
+          _rainbow = (Index == MonsterCoveZone.Skull) ? false : true;
 
           break;
         }
