@@ -10,11 +10,9 @@ namespace NucLedMgr.Arduino.Models
         /// </summary>
         public static byte RgbToHue(byte R, byte G, byte B)
         {
-            var hue1 = (Color.FromArgb(R, G, B).GetHue() / 360 * 255);
-            byte hue;
+            var hue = (Color.FromArgb(R, G, B).GetHue() / 360 * 255);
             // Math.Min caps rounding so the cast never overflows a byte.
-            hue = (byte)Math.Min(255, Math.Round(hue1));
-            return hue;
+            return (byte)Math.Min(255, Math.Round(hue));
         }
     }
 }
