@@ -126,8 +126,8 @@ namespace NucLedMgr.Models
         /// <returns name="Color">System.Windows.Media.Color that is associated with Led</returns>
         protected Color ColorFromControlItem(byte Value)
         {
-            if (Value == 0) { return ColorBlue; }
-            if (Value == 1) { return ColorWhiteAmber; }
+            if (Value == BLUE) { return ColorBlue; }
+            if (Value == WHITE_AMBER) { return ColorWhiteAmber; }
             // Any byte other than 0 or 1 maps to transparent.
             return Colors.Transparent; //fail not found!
         }
@@ -140,8 +140,8 @@ namespace NucLedMgr.Models
         /// <returns name="ControlItemValue">Value of the ControlItem Value property.</returns>
         protected byte ControlItemFromColor(Color color)
         {
-            if (color == ColorBlue) { return 0; }
-            if (color == ColorWhiteAmber) { return 1; }
+            if (color == ColorBlue) { return BLUE; }
+            if (color == ColorWhiteAmber) { return WHITE_AMBER; }
             // A colour outside the pair maps to 255, which ColorFromControlItem reads back as
             // transparent.
             return 255; //fail invalid!

@@ -719,13 +719,13 @@ namespace NucLedMgr.Models
                 case ColorType.DualWhite:
                     if (color == DualColor.ColorBlue)
                     {
-                        newItems.Add(new ControlItem(redIndex, 0, true));
+                        newItems.Add(new ControlItem(redIndex, DualColor.BLUE, true));
                         break;
                     }
 
                     if (color == (SelectedIndicator.ColorSetting as DualColor)?.ColorWhiteAmber)
                     {
-                        newItems.Add(new ControlItem(redIndex, 1, true));
+                        newItems.Add(new ControlItem(redIndex, DualColor.WHITE_AMBER, true));
                         break;
                     }
 

@@ -214,7 +214,7 @@ namespace NucLedMgr.Arduino.Models
 
       // The backing field is written, not On, so a device report never sends an enable or disable
       // command back to the device.
-      _on = (int)status.ButtonStatus != 0;
+      _on = status.ButtonStatus != BntStatus.Off;
       foreach (LedPattern pattern in status.LedPatternList)
       {
         MonsterCoveZone zone = SerialDeviceClient.ConvertChannelToZone(pattern.channel);
@@ -229,7 +229,7 @@ namespace NucLedMgr.Arduino.Models
     }
     private void DisableFromDevice(BntStatus status)
     {
-      _on = (int)status != 0;
+      _on = status != BntStatus.Off;
 
       _events.GetEvent<RefreshUiEvent>().Publish(On);
     }

@@ -63,7 +63,7 @@ namespace NucLedMgr.Arduino.Models
             
             // No handler can be subscribed while the constructor is still running, so this invoke
             // never reaches a listener.
-            BtnStatusChanged?.Invoke((BntStatus)0xFF);
+            BtnStatusChanged?.Invoke(BntStatus.NotSetting);
             _isPattern8 = false;
             _isPattern9 = false;
         }
@@ -84,7 +84,7 @@ namespace NucLedMgr.Arduino.Models
 
         private readonly List<LedPattern> _currentPatterns = new List<LedPattern>();
 
-        private BntStatus _buttonStatus = (BntStatus)0xFF;
+        private BntStatus _buttonStatus = BntStatus.NotSetting;
 
         public bool ConnectToDevice()
         {
@@ -372,9 +372,9 @@ namespace NucLedMgr.Arduino.Models
 
         public bool DisableAll()
         {
-            // 0x00 is disabled and 0x01 is enabled here; the 0xFF set in the constructor is
+            // Off is disabled and On is enabled here; the NotSetting set in the constructor is
             // neither.
-            _buttonStatus = 0x00;
+            _buttonStatus = BntStatus.Off;
             var setChange = new LedStatus
             {
                 LedPatternList = _currentPatterns,
@@ -386,7 +386,7 @@ namespace NucLedMgr.Arduino.Models
 
         public bool EnableAll()
         {
-            _buttonStatus = (BntStatus)0x01;
+            _buttonStatus = BntStatus.On;
             var setChange = new LedStatus
             {
                 LedPatternList = _currentPatterns,

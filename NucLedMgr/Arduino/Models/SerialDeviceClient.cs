@@ -254,13 +254,13 @@ namespace NucLedMgr.Arduino.Models
             switch (Index)
             {
                 case MonsterCoveZone.Skull:
-                    return 0x41;
+                    return (byte)MONSTER_COVE_SKULL_CHANNEL;
                 case MonsterCoveZone.BottomLeft:
-                    return 0x42;
+                    return (byte)MONSTER_COVE_BOTTOM_LEFT_CHANNEL;
                 case MonsterCoveZone.BottomRight:
-                    return 0x43;
+                    return (byte)MONSTER_COVE_BOTTOM_RIGHT_CHANNEL;
                 case MonsterCoveZone.BottomFront:
-                    return 0x44;
+                    return (byte)MONSTER_COVE_FRONT_CHANNEL;
                 default:
                     return 0x00;
             }
@@ -270,13 +270,13 @@ namespace NucLedMgr.Arduino.Models
         {
             switch ((char)Channel)
             {
-                case 'A':
+                case MONSTER_COVE_SKULL_CHANNEL:
                     return MonsterCoveZone.Skull;
-                case 'B':
+                case MONSTER_COVE_BOTTOM_LEFT_CHANNEL:
                     return MonsterCoveZone.BottomLeft;
-                case 'C':
+                case MONSTER_COVE_BOTTOM_RIGHT_CHANNEL:
                     return MonsterCoveZone.BottomRight;
-                case 'D':
+                case MONSTER_COVE_FRONT_CHANNEL:
                     return MonsterCoveZone.BottomFront;
                 default:
                     return MonsterCoveZone.Error;
