@@ -117,7 +117,7 @@ namespace NucLedMgr.ViewModels
 
         private void OpenLink()
         {
-            Process.Start("https://www.microsoft.com/en-us/p/alexa/9n12z3cctcnz?cid=intellightring");
+            Process.Start(AlexaServiceClient.MICROSOFT_LINK);
         }
 
         private void UpdateAlexa(bool Enable)
